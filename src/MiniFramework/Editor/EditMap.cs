@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace MiniFramework.Editor {
+    /// <summary>
+    /// Component with no members.
+    /// </summary>
+    public class EditMap : MonoBehaviour {
+    }
+}
