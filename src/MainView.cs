@@ -211,6 +211,8 @@ public class MainView : BaseView
 
     void OnDouble(bool isDouble)
     {
+        // The story runs on game time, so the time scale sets its pace.
+        Time.timeScale = isDouble ? 2f : 1f;
     }
 
     void OnDoubleDown(GameObject go)

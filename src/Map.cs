@@ -184,7 +184,7 @@ public class Map : MonoBehaviour
             {
                 UIManager.CloseWindow<ResLoadView>();
                 loadView = null;
-                if (t == ResManager.FailedType.Not_Connect)
+                if (t == ResManager.FailedType.NetNotReachable)
                 {
                     UserData.Single.SendNetConnectMt(UserData.NetConnect.not_connect);
                     MessageBox.Create(Common.GetString("10013"));
@@ -261,7 +261,7 @@ public class Map : MonoBehaviour
             {
                 loadView = null;
                 UIManager.CloseWindow<ResLoadView>();
-                if (t == ResManager.FailedType.Not_Connect)
+                if (t == ResManager.FailedType.NetNotReachable)
                 {
                     MessageBox.Create(Common.GetString("10013"));
                     UserData.Single.SendNetConnectMt(UserData.NetConnect.not_connect);

@@ -37,13 +37,13 @@ public class Persistence : MonoBehaviour {
     }
 
     /// <summary>
-    /// Any scene other than Game maps to DressScene; if the target is already active, the action
+    /// Any scene but GAMESCENE maps to DressScene; if the target is already active, the action
     /// runs at once with no reload.
     /// </summary>
     public static void LoadScene(API.Scene scene, UnityAction action)
     {
         string currSceneName = SceneManager.GetActiveScene().name;
-        string nextSceneName = scene == API.Scene.Game ? "GameScene" : "DressScene";
+        string nextSceneName = scene == API.Scene.GAMESCENE ? "GameScene" : "DressScene";
         if (currSceneName == nextSceneName)
         {
             if (action != null)

@@ -64,7 +64,7 @@ public class ResourceManager
 			},null, (ResManager.FailedType t) =>
 			{
 				// Each failure type shows its own message text.
-				if (t == ResManager.FailedType.Unknown)
+				if (t == ResManager.FailedType.NetNotReachable)
 				{
 					MessageBox.Create(Common.GetString("10013"));
 				}

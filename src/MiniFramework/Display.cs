@@ -1,0 +1,19 @@
+// Stand-in for the game's missing MiniFramework Display attribute, written from its callers.
+using System;
+
+namespace MiniFramework
+{
+    /// <summary>
+    /// Label of a level data field for the level editor.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Field)]
+    public class Display : Attribute
+    {
+        public string name;
+
+        public Display(string name)
+        {
+            this.name = name;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for the game's missing MiniFramework PageView, written from its callers.
+using UnityEngine;
+
+namespace MiniFramework
+{
+    /// <summary>
+    /// The paged list of StoriesView's pictures; its LoopLayoutGrid (Viewport/Content) fills the pages.
+    /// </summary>
+    public class PageView : MonoBehaviour
+    {
+    }
+}
