@@ -1,3 +1,4 @@
+// Replaces the game's missing SpineAttachmentChange2: the girl's outfit.
 using MiniFramework;
 using Spine.Unity;
 using UnityEngine;

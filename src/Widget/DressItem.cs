@@ -1,3 +1,4 @@
+// Replaces the game's missing DressItem: a shop cell of DressUpView.
 using UnityEngine;
 using UnityEngine.UI;
 

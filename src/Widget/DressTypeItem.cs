@@ -1,3 +1,4 @@
+// Replaces the game's missing DressTypeItem: a category tab of DressUpView.
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,3 +1,4 @@
+// Replaces the game's missing HomeAni: the home panel's show and hide.
 using DG.Tweening;
 using UnityEngine;
 

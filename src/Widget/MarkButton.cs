@@ -1,3 +1,4 @@
+// Replaces the game's missing MarkButton: a button with a red dot.
 using UnityEngine;
 
 namespace Widget

@@ -1,3 +1,4 @@
+// Replaces the game's missing SignItem: one day of SigninView.
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,3 +1,4 @@
+// Replaces the game's missing StoriesItem: a story cell of StoriesView.
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -20,7 +20,7 @@ using Xunit;
 public static class World
 {
     static bool server;
-    static readonly string[] Reset = { "Game", "UnityEngine", "DOTween", "Services", "Spine" };
+    static readonly Assembly[] Reset = { typeof(UserData).Assembly, typeof(GameObject).Assembly, typeof(DG.Tweening.DOTween).Assembly, typeof(IapStore).Assembly, typeof(Spine.Skeleton).Assembly };
 
     static List<KeyValuePair<FieldInfo, object>> initial;
 
@@ -36,7 +36,7 @@ public static class World
             new GameServer.GameServerStub().Start();
             server = true;
             initial = new List<KeyValuePair<FieldInfo, object>>();
-            foreach (var t in AppDomain.CurrentDomain.GetAssemblies().Where(a => Reset.Contains(a.GetName().Name)).SelectMany(a => a.GetTypes()).Where(t => !t.ContainsGenericParameters))
+            foreach (var t in Reset.SelectMany(a => a.GetTypes()).Where(t => !t.ContainsGenericParameters))
             {
                 RuntimeHelpers.RunClassConstructor(t.TypeHandle);
                 foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Where(f => !f.IsLiteral && !f.IsInitOnly))
@@ -52,14 +52,19 @@ public static class World
             p.Key.SetValue(null, Copy(p.Value));
         }
         Application.persistentDataPath = keepData ? data : Directory.CreateTempSubdirectory("game").FullName;
+        Log = new StringWriter();
+        Console.SetOut(Log);
     }
+
+    /// <summary>What the game and the stand-ins printed since Fresh.</summary>
+    public static StringWriter Log;
 
     static object Copy(object v)
     {
         if (v is Array a) return a.Clone();
         Type t = v?.GetType();
         if (v is IEnumerable && !(v is string)) return Activator.CreateInstance(t, v);
-        if (t != null && t.IsClass && !(v is Delegate) && !(v is UnityEngine.Object) && Reset.Contains(t.Assembly.GetName().Name)) return Activator.CreateInstance(t, true);
+        if (t != null && t.IsClass && !(v is Delegate) && !(v is UnityEngine.Object) && Reset.Contains(t.Assembly)) return Activator.CreateInstance(t, true);
         return v;
     }
 
@@ -90,6 +95,35 @@ public static class World
             Thread.Sleep(1);
         }
         Assert.True(condition(), "condition not reached in " + seconds + " s");
+    }
+
+    public static bool Active(string path)
+    {
+        GameObject go = GameObject.Find(path);
+        return go != null && go.activeInHierarchy;
+    }
+
+    public static string Text(string path)
+    {
+        return GameObject.Find(path).GetComponent<UnityEngine.UI.Text>().text;
+    }
+
+    /// <summary>Plays the current level's story with the right option at each of its three choices.</summary>
+    public static void PlayRight(int level)
+    {
+        int n = level < 2000 ? level - 1001 : 12 + level - 2001;
+        for (int c = 0; c < 3; c++)
+        {
+            Pick(c, 1 - (n + 1 + c) % 2);
+        }
+    }
+
+    /// <summary>Waits for choice c of the level and taps the option at index.</summary>
+    public static void Pick(int c, int index)
+    {
+        string path = "UIRoot/MainView/Actions/actionItem" + index;
+        WaitFor(() => UserData.Single.ChooseId == c && Active(path), 20);
+        Click(path);
     }
 
     /// <summary>Clicks the active object at a path from a root, as the host's click does.</summary>

@@ -1,0 +1,161 @@
+using System;
+using System.IO;
+using MiniFramework;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The start and the home screen's jobs, through the game as the host runs it.</summary>
+public class HomeTests
+{
+    [Fact]
+    public void StartFillsTheLoadingBarThenShowsHomeAndAnEuConsentTipThatClosesItself()
+    {
+        Environment.SetEnvironmentVariable("GAME_EU", "1");
+        try
+        {
+            World.Fresh();
+            Host.Start();
+            Assert.True(World.Active("UIRoot/LoadView"));
+            World.Wait(1);
+            Assert.Null(UIManager.GetWindow<HomeView>());
+            World.WaitFor(() => UIManager.GetWindow<HomeView>() != null, 5);
+            Assert.Equal("DressScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.Equal("Level 1", World.Text("UIRoot/HomeView/LevelTex"));
+            Assert.Equal("100", World.Text("UIRoot/GoldView(Clone)/con/Text"));
+            Assert.True(World.Active("UIRoot/GDPRView"));
+            World.Wait(7);
+            Assert.False(World.Active("UIRoot/GDPRView"));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GAME_EU", null);
+        }
+    }
+
+    [Fact]
+    public void SettingsToggleSaveInvertedAndLinksOpenTheirAddress()
+    {
+        World.StartToHome();
+        World.Click("UIRoot/HomeView/LeftUp/Setting");
+        Assert.True(World.Active("UIRoot/HomeView/SettingCon"));
+        World.Click("UIRoot/HomeView/SettingCon/Up/Voice");
+        Assert.False(Voice.GetVoice());
+        World.Click("UIRoot/HomeView/SettingCon/Up/Snake");
+        Assert.False(UserData.Single.isShake);
+        World.Click("UIRoot/HomeView/SettingCon/Url/Privacy");
+        Assert.Contains(Define.Url["Privacy"], World.Log.ToString());
+        World.Click("UIRoot/HomeView/SettingCon/Close");
+        Assert.False(World.Active("UIRoot/HomeView/SettingCon"));
+    }
+
+    [Fact]
+    public void RemoveAdsAsksTheStoreAndOnlyAPaidAnswerHidesTheButtons()
+    {
+        World.StartToHome();
+        World.Click("UIRoot/HomeView/NoAds");
+        World.Click("UIRoot/HomeView/LeftUp/Setting");
+        World.Click("UIRoot/HomeView/SettingCon/Up/Restore");
+        Assert.True(World.Active("UIRoot/HomeView/NoAds"));
+        Assert.False(UserData.Single.isNoADS);
+
+        IapStore.SetPaid(StoreTemplate.Tem("NoAds").IapId);
+        World.Click("UIRoot/HomeView/NoAds");
+        Assert.False(World.Active("UIRoot/HomeView/NoAds"));
+        Assert.False(World.Active("UIRoot/HomeView/SettingCon/Up/Restore"));
+        Assert.True(UserData.Single.isNoADS);
+    }
+
+    [Fact]
+    public void ShareWritesTheIconOnceAndRankOpensTheLeaderboard()
+    {
+        World.StartToHome();
+        World.Click("UIRoot/HomeView/LeftUp/Share");
+        Assert.True(File.Exists(Common.GetShareIconPath()));
+        Assert.Contains(Common.GetString("10025"), World.Log.ToString());
+        World.Click("UIRoot/HomeView/LeftUp/Rank");
+        Assert.Contains("eaderboard", World.Log.ToString());
+    }
+
+    [Fact]
+    public void TheLevelPickerPlaysPassedLevelsRefusesLockedOnesAndReopensKept()
+    {
+        World.StartToHome();
+        UserData.Single.PassLevel(1001);
+        World.Click("UIRoot/HomeView/Level");
+        LevelView first = UIManager.GetWindow<LevelView>();
+        Assert.Equal("1", World.Text("UIRoot/LevelView/Con/ScrollView/Viewport/Content/1001/Name"));
+        Assert.False(World.Active("UIRoot/LevelView/Con/ScrollView/Viewport/Content/1003/Name"));
+        World.Click("UIRoot/LevelView/Con/ScrollView/Viewport/Content/1003");
+        Assert.Equal(Common.GetString("10016"), World.Text("UIRoot/MessageBox/Text"));
+        World.Click("UIRoot/LevelView/Con/CloseBtn");
+        Assert.False(World.Active("UIRoot/LevelView"));
+
+        UserData.Single.PassLevel(1002);
+        World.Click("UIRoot/HomeView/Level");
+        Assert.Same(first, UIManager.GetWindow<LevelView>());
+        Assert.True(World.Active("UIRoot/LevelView/Con/ScrollView/Viewport/Content/1003/Name"));
+        World.Click("UIRoot/LevelView/Con/ScrollView/Viewport/Content/1002");
+        World.WaitFor(() => UIManager.GetWindow<MainView>() != null, 3);
+        Assert.Equal("GameScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal(1002, Map.currRoomId);
+    }
+
+    [Fact]
+    public void SigninPaysTheDayAndTheNextDayEarlyByVideo()
+    {
+        World.StartToHome();
+        Assert.True(World.Active("UIRoot/SigninView"));
+        World.Click("UIRoot/SigninView/btns/Award");
+        World.Wait(2);
+        Assert.Equal(150, UserData.Single.gold);
+        Assert.Equal(-1, UserData.Single.SigninIndex());
+        World.Click("UIRoot/SigninView/btns/NextAward");
+        World.Wait(3);
+        Assert.Equal(250, UserData.Single.gold);
+        Assert.False(World.Active("UIRoot/SigninView"));
+    }
+
+    [Fact]
+    public void TheGuideShowsWithEnoughGoldAndDecoratingEndsIt()
+    {
+        World.Fresh();
+        UserData.Single.gold = 200;
+        Host.Start();
+        World.WaitFor(() => UIManager.GetWindow<HomeView>() != null, 10);
+        Assert.True(World.Active("UIRoot/GuidView"));
+        World.Click("UIRoot/HomeView/DecorationButton");
+        Assert.False(UserData.Single.GuideActive);
+        Assert.False(World.Active("UIRoot/GuidView"));
+    }
+
+    [Fact]
+    public void WithoutNetworkTheBuiltInLevelsPlayAndTheServerIsAskedWhenItIsBack()
+    {
+        World.Fresh();
+        Application.internetReachability = NetworkReachability.NotReachable;
+        Host.Start();
+        World.WaitFor(() => UIManager.GetWindow<HomeView>() != null, 10);
+        Assert.Equal(5, UserData.Single.maxLevelCnt);
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        World.WaitFor(() => UserData.Single.maxLevelCnt == 12, 5);
+    }
+
+    [Fact]
+    public void AServerVersionTypeOneShowsTheUpdateDialogWhoseOkOpensTheDownload()
+    {
+        Environment.SetEnvironmentVariable("GAMESERVER_VERSION_TYPE", "1");
+        try
+        {
+            World.Fresh();
+            Host.Start();
+            World.WaitFor(() => World.Active("UIRoot/DialogBox"), 2);
+            Assert.Equal(Common.GetString("10039"), World.Text("UIRoot/DialogBox/Text"));
+            World.Click("UIRoot/DialogBox/sure");
+            Assert.Contains(WebApi.GetDownAppURL(), World.Log.ToString());
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GAMESERVER_VERSION_TYPE", null);
+        }
+    }
+}
