@@ -1,0 +1,173 @@
+using System;
+using MiniFramework;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Playing a level, its choices and its result screens, through the game as the host runs it.</summary>
+public class LevelTests
+{
+    static void StartLevel()
+    {
+        World.StartToHome();
+        World.Click("UIRoot/HomeView/ClickArea");
+        World.WaitFor(() => UIManager.GetWindow<MainView>() != null, 3);
+    }
+
+    [Fact]
+    public void ARightPickAtEachChoicePlaysTheLevelToItsResultAndContinueGoesOn()
+    {
+        StartLevel();
+        Assert.Equal("GameScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Transform girl = GameObject.Find("Map/SceneRoot/Stage1001(Clone)/girl").transform;
+        Vector3 start = girl.localPosition;
+        World.WaitFor(() => World.Active("UIRoot/TalkView") && girl.localPosition != start, 5);
+        World.Pick(0, 0);
+        World.WaitFor(() => World.Text("UIRoot/MainView/pro/Step") == "1/3", 3);
+        World.Pick(1, 1);
+        World.Pick(2, 0);
+        World.WaitFor(() => World.Active("UIRoot/ResultBView"), 20);
+        Assert.Equal(1002, UserData.Single.maxUnlockLevel);
+        World.Wait(3);
+        Assert.Equal(150, UserData.Single.gold);
+
+        World.Click("UIRoot/ResultBView/btns/Double");
+        World.Wait(3);
+        Assert.Equal(200, UserData.Single.gold);
+        World.Click("UIRoot/ResultBView/btns/Continue");
+        World.WaitFor(() => Map.currRoomId == 1002 && World.Active("UIRoot/MainView"), 3);
+    }
+
+    [Fact]
+    public void TheThirdOptionIsPickedOnlyOnceItsVideoIsWatched()
+    {
+        StartLevel();
+        AdsManager.RewardOutcome = AdsManager.ERewardOutcome.Failed;
+        World.Pick(0, 2);
+        World.Wait(1);
+        Assert.False(UserData.Single.CheckThirdOption(1001, 0));
+        Assert.Equal("0/3", World.Text("UIRoot/MainView/pro/Step"));
+
+        AdsManager.RewardOutcome = AdsManager.ERewardOutcome.Watched;
+        World.Click("UIRoot/MainView/Actions/actionItem2");
+        World.WaitFor(() => World.Text("UIRoot/MainView/pro/Step") == "1/3", 5);
+        Assert.True(UserData.Single.CheckThirdOption(1001, 0));
+    }
+
+    [Fact]
+    public void AnEarlyWrongPickRestartsTheLevelAndALateOneOffersARevive()
+    {
+        StartLevel();
+        int errors = 0;
+        MsgHandle.Instance.Add(Define.Msg.SELECT_ERROR, () => errors++);
+        World.Pick(0, 1);
+        World.WaitFor(() => World.Active("UIRoot/GameOverView"), 5);
+        Assert.Equal(1, errors);
+        World.WaitFor(() => !World.Active("UIRoot/GameOverView"), 3);
+        Assert.Null(UIManager.GetWindow<RelifeView>());
+
+        World.Pick(0, 0);
+        World.Pick(1, 1);
+        Transform man = GameObject.Find("Map/SceneRoot/Stage1001(Clone)/man").transform;
+        World.WaitFor(() => UserData.Single.ChooseId == 2 && World.Active("UIRoot/MainView/Actions/actionItem1"), 20);
+        Vector3 marked = man.localPosition;
+        World.Click("UIRoot/MainView/Actions/actionItem1");
+        World.WaitFor(() => World.Active("UIRoot/RelifeView"), 4);
+        World.Click("UIRoot/RelifeView/Video");
+        World.WaitFor(() => World.Active("UIRoot/MainView/Actions/actionItem1") && !World.Active("UIRoot/RelifeView"), 5);
+        Assert.Equal(marked, man.localPosition);
+        Assert.Equal(2, UserData.Single.ChooseId);
+        Assert.Equal("2/3", World.Text("UIRoot/MainView/pro/Step"));
+    }
+
+    [Fact]
+    public void DoubleShowsForAPassedChoiceAndAWrongPickSetsTheSpeedBack()
+    {
+        World.StartToHome();
+        UserData.Single.PassChoose(1001, 2);
+        World.Click("UIRoot/HomeView/ClickArea");
+        World.WaitFor(() => World.Active("UIRoot/MainView/Double"), 3);
+        World.Click("UIRoot/MainView/Double");
+        Assert.Equal(2f, Time.timeScale);
+        World.Pick(0, 1);
+        World.WaitFor(() => World.Active("UIRoot/GameOverView"), 5);
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void EveryThirdLevelsFirstPassOpensTheOutfitWindowWhoseVideoGivesTheOutfit()
+    {
+        World.StartToHome();
+        UserData.Single.currLevel = 1003;
+        World.Click("UIRoot/HomeView/ClickArea");
+        World.PlayRight(1003);
+        World.WaitFor(() => World.Active("UIRoot/ChangeSkinView"), 25);
+        Assert.False(World.Active("UIRoot/ResultBView/btns/Continue"));
+        World.Click("UIRoot/ChangeSkinView/btns/Change");
+        World.WaitFor(() => UIManager.GetWindow<ChangeSkinView>() == null, 3);
+        Assert.True(UserData.Single.CheckIsOwn("cloth_04"));
+        World.WaitFor(() => World.Active("UIRoot/ResultBView/btns/Continue"), 4);
+    }
+
+    [Fact]
+    public void TheResultScreenFollowsTheAbGroup()
+    {
+        Environment.SetEnvironmentVariable("GAME_ABGROUP", "3");
+        try
+        {
+            StartLevel();
+            World.PlayRight(1001);
+            World.WaitFor(() => World.Active("UIRoot/ResultEView"), 20);
+            Assert.Null(UIManager.GetWindow<ResultBView>());
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GAME_ABGROUP", null);
+        }
+    }
+
+    [Fact]
+    public void ALevelPastTheBuiltInOnesDownloadsOrSaysWhyNot()
+    {
+        World.StartToHome();
+        UserData.Single.currLevel = 1006;
+        Application.internetReachability = NetworkReachability.NotReachable;
+        World.Click("UIRoot/HomeView/ClickArea");
+        Assert.Equal(Common.GetString("10013"), World.Text("UIRoot/MessageBox/Text"));
+
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        World.Click("UIRoot/HomeView/ClickArea");
+        Assert.True(World.Active("UIRoot/ResLoadView"));
+        World.WaitFor(() => Map.currRoomId == 1006 && World.Active("UIRoot/MainView"), 5);
+        Assert.Null(UIManager.GetWindow<ResLoadView>());
+    }
+
+    [Fact]
+    public void AFailedDownloadAndATooOldAppSayWhy()
+    {
+        Environment.SetEnvironmentVariable("GAMESERVER_FAIL_BUNDLES", "1");
+        try
+        {
+            World.StartToHome();
+            UserData.Single.currLevel = 1007;
+            World.Click("UIRoot/HomeView/ClickArea");
+            World.WaitFor(() => World.Active("UIRoot/MessageBox"), 5);
+            Assert.Equal(Common.GetString("10040"), World.Text("UIRoot/MessageBox/Text"));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GAMESERVER_FAIL_BUNDLES", null);
+        }
+        Environment.SetEnvironmentVariable("GAMESERVER_MIN_APP_VERSION", "9.9.9");
+        try
+        {
+            World.StartToHome();
+            UserData.Single.currLevel = 1007;
+            World.Click("UIRoot/HomeView/ClickArea");
+            Assert.Equal(Common.GetString("10039"), World.Text("UIRoot/DialogBox/Text"));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GAMESERVER_MIN_APP_VERSION", null);
+        }
+    }
+}
