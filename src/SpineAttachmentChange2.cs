@@ -5,7 +5,7 @@ using UnityEngine;
 
 /// <summary>
 /// Dresses the girl's skeleton in the cloth, hair and shoes she wears (textures
-/// UI/Cloth/&lt;category&gt;_0&lt;index&gt;) at start, on Refresh and on CHANGE_SKIN.
+/// UI/Cloth/&lt;category&gt;_&lt;two-digit index&gt;) at start, on Refresh and on CHANGE_SKIN.
 /// </summary>
 [RequireComponent(typeof(SpineAttachmentChange))]
 public class SpineAttachmentChange2 : MonoBehaviour
@@ -41,6 +41,6 @@ public class SpineAttachmentChange2 : MonoBehaviour
     private void Change(string slotName, int index)
     {
         GetComponent<SpineAttachmentChange>().ChangeTexture(GetComponent<SkeletonAnimation>().skeleton, GetComponent<MeshRenderer>(),
-            slotName, Resources.Load<Texture2D>("UI/Cloth/" + slotName + "_0" + index));
+            slotName, Resources.Load<Texture2D>(string.Format("UI/Cloth/{0}_{1:00}", slotName, index)));
     }
 }

@@ -220,10 +220,10 @@ public class UserData
         Save();
     }
 
-    /// <summary>Open: a video story's (type 1) first level, every level of a purchase story (type 2) once the pack is bought, or a level opened by UnlockBranch.</summary>
+    /// <summary>Open: every level of a purchase story (type 2) once the pack is bought, or a level opened by UnlockBranch (a video story's, level by level).</summary>
     public bool CheckBranchLevelUnlokck(StoriesItems.StoriesItem bt, int level)
     {
-        return (bt.type == 1 && level == bt.begin) || (bt.type == 2 && d.bought.Contains("BuyPre")) || d.branchUnlocks.Contains(level.ToString());
+        return (bt.type == 2 && d.bought.Contains("BuyPre")) || d.branchUnlocks.Contains(level.ToString());
     }
 
     /// <summary>The story was finished (its gift given).</summary>

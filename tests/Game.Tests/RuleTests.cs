@@ -84,6 +84,8 @@ public class RuleTests
         UserData u = UserData.Single;
         StoriesItems.StoriesItem video = Conf.storiesItems.list.First(s => s.type == 1);
         StoriesItems.StoriesItem paid = Conf.storiesItems.list.First(s => s.type == 2);
+        Assert.False(u.CheckBranchLevelUnlokck(video, video.begin));
+        u.UnlockBranch(video, video.begin);
         Assert.True(u.CheckBranchLevelUnlokck(video, video.begin));
         Assert.False(u.CheckBranchLevelUnlokck(video, video.begin + 1));
         Assert.False(u.CheckBranchLevelUnlokck(paid, paid.begin));
