@@ -97,10 +97,8 @@ public class LevelTests
     public void EveryThirdLevelsFirstPassOpensTheOutfitWindowWhoseVideoGivesTheOutfit()
     {
         World.StartToHome();
-        UserData.Single.currLevel = 1003;
-        World.Click("UIRoot/HomeView/ClickArea");
-        World.PlayRight(1003);
-        World.WaitFor(() => World.Active("UIRoot/ChangeSkinView"), 25);
+        World.WinFromHome(1003);
+        Assert.True(World.Active("UIRoot/ChangeSkinView"));
         Assert.False(World.Active("UIRoot/ResultBView/btns/Continue"));
         World.Click("UIRoot/ChangeSkinView/btns/Change");
         World.WaitFor(() => UIManager.GetWindow<ChangeSkinView>() == null, 3);
@@ -114,9 +112,8 @@ public class LevelTests
         Environment.SetEnvironmentVariable("GAME_ABGROUP", "3");
         try
         {
-            StartLevel();
-            World.PlayRight(1001);
-            World.WaitFor(() => World.Active("UIRoot/ResultEView"), 20);
+            World.StartToHome();
+            World.WinFromHome(1001, "ResultEView");
             Assert.Null(UIManager.GetWindow<ResultBView>());
         }
         finally

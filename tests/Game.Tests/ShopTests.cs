@@ -85,10 +85,7 @@ public class ShopTests
     public void AfterATipLevelTheResultOffersAStoryWhoseCancelGoesOn()
     {
         World.StartToHome();
-        UserData.Single.currLevel = 1010;
-        World.Click("UIRoot/HomeView/ClickArea");
-        World.PlayRight(1010);
-        World.WaitFor(() => World.Active("UIRoot/ResultBView/btns/Continue"), 25);
+        World.WinFromHome(1010);
         World.Click("UIRoot/ResultBView/btns/Continue");
         World.WaitFor(() => World.Active("UIRoot/BranchTipView"), 2);
         World.Click("UIRoot/BranchTipView/btns/cancel");
@@ -99,10 +96,7 @@ public class ShopTests
     public void AStoryLevelsFirstPassOpensTheStoryBonus()
     {
         World.StartToHome();
-        UserData.Single.currLevel = 1005;
-        World.Click("UIRoot/HomeView/ClickArea");
-        World.PlayRight(1005);
-        World.WaitFor(() => World.Active("UIRoot/ResultBView/btns/Continue"), 25);
+        World.WinFromHome(1005);
         World.Click("UIRoot/ResultBView/btns/Continue");
         Assert.True(World.Active("UIRoot/SingleOverView"));
         World.Click("UIRoot/SingleOverView/sure");

@@ -118,6 +118,15 @@ public static class World
         }
     }
 
+    /// <summary>From home, plays the level with right picks until its result screen's Continue shows.</summary>
+    public static void WinFromHome(int level, string result = "ResultBView")
+    {
+        UserData.Single.currLevel = level;
+        Click("UIRoot/HomeView/ClickArea");
+        PlayRight(level);
+        WaitFor(() => Active("UIRoot/" + result + "/btns/Continue") || Active("UIRoot/ChangeSkinView"), 25);
+    }
+
     /// <summary>Waits for choice c of the level and taps the option at index.</summary>
     public static void Pick(int c, int index)
     {
