@@ -1,4 +1,3 @@
-// The game's missing API: joins the screens and the two scenes, and reaches the ads and analytics stand-ins.
 using MiniFramework;
 using UnityEngine;
 using UnityEngine.Events;

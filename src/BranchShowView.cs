@@ -1,4 +1,3 @@
-// Replaces the game's missing BranchShowView: the story offer after a tip level.
 using MiniFramework;
 using UnityEngine.Events;
 

@@ -1,4 +1,3 @@
-// The game's missing start component (first scene "Start"): starts the services and the loading screen.
 using MiniFramework;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-// The game's missing network watcher: while there is no network it polls, and asks the server again when it is back.
 using UnityEngine;
 
 public class NetWorkListen : MonoBehaviour

@@ -1,4 +1,3 @@
-// Replaces the game's missing SpineAttachmentChange2: the girl's outfit.
 using MiniFramework;
 using Spine.Unity;
 using UnityEngine;

@@ -1,4 +1,3 @@
-// Replaces the game's missing ActionMap: runs a level's story (role actions, choices and their outcomes).
 using LitJson;
 using System.Collections.Generic;
 using UnityEngine;
@@ -88,6 +87,8 @@ namespace MiniFramework
             shownCnt = 0;
             currSelectAction = null;
             UserData.Single.ChooseId = 0;
+            // A story starts at normal speed.
+            MsgHandle.Instance.Dispatcher<bool>(Define.Msg.Speed, false);
             Action(start);
         }
 

@@ -1,4 +1,3 @@
-// Stand-in for the game's missing MiniFramework Def, written from its callers.
 namespace MiniFramework
 {
     /// <summary>

@@ -1,4 +1,4 @@
-// Stand-in for the game's missing DialogBox, written from its callers; global, as WebApi uses it without MiniFramework.
+// Global, as WebApi uses it without MiniFramework.
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-// Stand-in for the game's missing MiniFramework Display attribute, written from its callers.
 using System;
 
 namespace MiniFramework

@@ -1,4 +1,3 @@
-// Stand-in for the game's missing MiniFramework EntityTag, written from its callers.
 namespace MiniFramework
 {
     /// <summary>

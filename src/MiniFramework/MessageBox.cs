@@ -1,4 +1,4 @@
-// Stand-in for the game's missing MessageBox, written from its callers; global, as ResourceManager uses it without MiniFramework.
+// Global, as ResourceManager uses it without MiniFramework.
 using UnityEngine;
 using UnityEngine.UI;
 using MiniFramework;

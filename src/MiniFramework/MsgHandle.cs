@@ -1,4 +1,3 @@
-// Stand-in for the game's missing MiniFramework MsgHandle, written from its callers.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;

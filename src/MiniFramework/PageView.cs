@@ -1,4 +1,3 @@
-// Stand-in for the game's missing MiniFramework PageView, written from its callers.
 using UnityEngine;
 
 namespace MiniFramework

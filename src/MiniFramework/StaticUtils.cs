@@ -1,4 +1,4 @@
-// Stand-in for the game's missing MiniFramework StaticUtils, written from its callers.
+// Global, as ResourcesLoad uses it without MiniFramework.
 using System.Collections;
 using UnityEngine;
 using UnityEngine.Events;

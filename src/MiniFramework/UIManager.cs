@@ -1,4 +1,3 @@
-// Stand-in for the game's missing MiniFramework UIManager, written from its callers.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,4 +1,4 @@
-// Stand-in for the game's missing Utils, written from its callers; global, as ResourcesLoad uses it without MiniFramework.
+// Global, as ResourcesLoad uses it without MiniFramework.
 using System.IO;
 using System.Security.Cryptography;
 using UnityEngine;

@@ -1,4 +1,3 @@
-// Replaces the game's missing DressItem: a shop cell of DressUpView.
 using UnityEngine;
 using UnityEngine.UI;
 

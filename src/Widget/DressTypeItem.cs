@@ -1,4 +1,3 @@
-// Replaces the game's missing DressTypeItem: a category tab of DressUpView.
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,3 @@
-// Replaces the game's missing HomeAni: the home panel's show and hide.
 using DG.Tweening;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-// Replaces the game's missing LevelProgress: MainView's level name and choice progress.
 using UnityEngine;
 using UnityEngine.UI;
 

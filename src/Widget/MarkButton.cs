@@ -1,4 +1,3 @@
-// Replaces the game's missing MarkButton: a button with a red dot.
 using UnityEngine;
 
 namespace Widget

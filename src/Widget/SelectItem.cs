@@ -1,4 +1,3 @@
-// Replaces the game's missing SelectItem: one option of a choice in MainView.
 using MiniFramework;
 using UnityEngine;
 using UnityEngine.Events;

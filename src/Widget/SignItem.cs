@@ -1,4 +1,3 @@
-// Replaces the game's missing SignItem: one day of SigninView.
 using UnityEngine;
 using UnityEngine.UI;
 

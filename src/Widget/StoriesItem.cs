@@ -1,4 +1,3 @@
-// Replaces the game's missing StoriesItem: a story cell of StoriesView.
 using UnityEngine;
 using UnityEngine.UI;
 

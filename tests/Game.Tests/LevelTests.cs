@@ -85,7 +85,7 @@ public class LevelTests
         World.StartToHome();
         UserData.Single.PassChoose(1001, 2);
         World.Click("UIRoot/HomeView/ClickArea");
-        World.WaitFor(() => World.Active("UIRoot/MainView/Double"), 3);
+        World.WaitFor(() => World.Active("UIRoot/MainView/Double") && ActionMap.isPlay, 3);
         World.Click("UIRoot/MainView/Double");
         Assert.Equal(2f, Time.timeScale);
         World.Pick(0, 1);
