@@ -62,9 +62,6 @@ public class UserData
         d = string.IsNullOrEmpty(s) ? new Data() : JsonMapper.ToObject<Data>(s);
     }
 
-    /// <summary>Drops the loaded copy, so the next Single reads PlayerPrefs again.</summary>
-    public static void Reload() { single = null; }
-
     private void Save()
     {
         PlayerPrefs.SetString(PrefsKey, JsonMapper.ToJson(d));

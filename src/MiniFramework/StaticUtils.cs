@@ -1,4 +1,3 @@
-// Global, as ResourcesLoad uses it without MiniFramework.
 using System.Collections;
 using UnityEngine;
 using UnityEngine.Events;

@@ -54,7 +54,6 @@ public class RuleTests
         u.currLevel = 1002;
 
         World.Fresh(keepData: true);
-        UserData.Reload();
         Assert.Equal(150, UserData.Single.gold);
         Assert.Equal(1002, UserData.Single.currLevel);
         Assert.Equal(1002, UserData.Single.maxUnlockLevel);
