@@ -136,7 +136,7 @@ public static class Host
 
     public static void Main(string[] args)
     {
-        Application.persistentDataPath = Environment.GetEnvironmentVariable("GAME_DATA") ?? Path.Combine(Path.GetTempPath(), "savegirl-data");
+        Application.persistentDataPath = Environment.GetEnvironmentVariable("GAME_DATA") ?? Path.Combine(Path.GetTempPath(), "game-data");
         Directory.CreateDirectory(Application.persistentDataPath);
         TextReader input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
         Start();
