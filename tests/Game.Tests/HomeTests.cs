@@ -116,6 +116,18 @@ public class HomeTests
     }
 
     [Fact]
+    public void DoubleAwardPaysTwiceByVideoAndThanksCloses()
+    {
+        World.StartToHome();
+        World.Click("UIRoot/SigninView/btns/DoubleAward");
+        World.Wait(3);
+        Assert.Equal(200, UserData.Single.gold);
+        Assert.True(World.Active("UIRoot/SigninView/con/Day2/Award"));
+        World.Click("UIRoot/SigninView/btns/Thanks");
+        Assert.Null(UIManager.GetWindow<SigninView>());
+    }
+
+    [Fact]
     public void TheGuideShowsWithEnoughGoldAndDecoratingEndsIt()
     {
         World.Fresh();

@@ -167,4 +167,39 @@ public class LevelTests
             Environment.SetEnvironmentVariable("GAMESERVER_MIN_APP_VERSION", null);
         }
     }
+
+    [Fact]
+    public void ACoinReviveCostsItsPriceAndNoThanksRestartsTheLevel()
+    {
+        StartLevel();
+        World.Pick(0, 0);
+        World.Pick(1, 1);
+        World.Pick(2, 1);
+        World.WaitFor(() => World.Active("UIRoot/RelifeView/Gold"), 5);
+        World.Click("UIRoot/RelifeView/Gold");
+        Assert.Equal(100 - Define.Relive_cost, UserData.Single.gold);
+        World.Pick(2, 1);
+        World.WaitFor(() => World.Active("UIRoot/RelifeView"), 5);
+        Assert.False(World.Active("UIRoot/RelifeView/Gold"));
+        World.WaitFor(() => World.Active("UIRoot/RelifeView/Thanks"), 4);
+        World.Click("UIRoot/RelifeView/Thanks");
+        Assert.Null(UIManager.GetWindow<RelifeView>());
+        World.Pick(0, 0);
+    }
+
+    [Fact]
+    public void ResetReplaysTheLevelAndHomeGoesHome()
+    {
+        World.StartToHome();
+        World.WinFromHome(1001);
+        World.Click("UIRoot/ResultBView/btns/Reset");
+        Assert.Equal(1001, UserData.Single.currLevel);
+        Assert.False(World.Active("UIRoot/ResultBView"));
+        World.PlayRight(1001);
+        World.WaitFor(() => World.Active("UIRoot/ResultBView/Home"), 25);
+        Assert.False(UserData.Single.IsFirstPass(1001));
+        World.Click("UIRoot/ResultBView/Home");
+        World.WaitFor(() => World.Active("UIRoot/HomeView"), 3);
+        Assert.Equal("Level 2", World.Text("UIRoot/HomeView/LevelTex"));
+    }
 }

@@ -82,6 +82,30 @@ public class ShopTests
     }
 
     [Fact]
+    public void AStorysLastLevelOpensTheGiftAndResetsTheStory()
+    {
+        World.Fresh();
+        for (int l = 1001; l <= 1004; l++) UserData.Single.PassLevel(l);
+        StoriesItems.StoriesItem story = Conf.storiesItems.list[0];
+        for (int l = story.begin; l <= story.end; l++) UserData.Single.UnlockBranch(story, l);
+        UserData.Single.PassBranch(story, story.end - 1);
+        Host.Start();
+        World.WaitFor(() => UIManager.GetWindow<HomeView>() != null, 10);
+        World.Click("UIRoot/HomeView/Plot");
+        World.WaitFor(() => World.Active("UIRoot/StoriesView"), 3);
+        Transform cells = GameObject.Find("UIRoot/StoriesView/Con/ScrollView/Viewport/Content").transform;
+        World.Click("UIRoot/StoriesView/Con/ScrollView/Viewport/Content/" + cells.GetChild(0).name);
+        World.WaitFor(() => Map.currRoomId == story.end && World.Active("UIRoot/MainView"), 3);
+        World.PlayRight(story.end);
+        World.WaitFor(() => World.Active("UIRoot/ResultBView/gift"), 25);
+        Assert.True(UserData.Single.CheckIsOwn(story.gift));
+        Assert.Equal(story.begin, UserData.Single.GetBranchCurrLevel(story));
+        World.WaitFor(() => World.Active("UIRoot/ResultBView/btns/Finish"), 4);
+        World.Click("UIRoot/ResultBView/btns/Finish");
+        World.WaitFor(() => World.Active("UIRoot/StoriesView"), 3);
+    }
+
+    [Fact]
     public void AfterATipLevelTheResultOffersAStoryWhoseCancelGoesOn()
     {
         World.StartToHome();
