@@ -5,7 +5,7 @@ using UnityEngine;
 public static class WJSound2D
 {
     static int lastId;
-    static bool effectOn = true, musicOn = true;
+    static bool effectOn = true;
     static Dictionary<int, float> playing = new Dictionary<int, float>();
 
     /// <summary>
@@ -28,12 +28,7 @@ public static class WJSound2D
         if (playing.ContainsKey(id)) playing[id] = v;
     }
 
-    public static void PlayMusic(string name)
-    {
-        if (musicOn) Debug.Log("sound: music " + name);
-    }
-
-    public static void SetMusicOn(bool on) { musicOn = on; }
+    public static void SetMusicOn(bool on) { Debug.Log("sound: music " + (on ? "on" : "off")); }
 
     public static void SetEffectOn(bool on)
     {
