@@ -32,9 +32,20 @@ public static class API
     /// </summary>
     public static int DdnaLevelId { get { return Map.currRoomId; } }
 
+    /// <summary>
+    /// An unanswered DialogBox is carried over to the next scene's UI root, on top.
+    /// </summary>
     public static void LoadSceneAnysc(Scene scene, UnityAction action)
     {
-        Persistence.LoadScene(scene, action);
+        DialogBox.Keep(true);
+        Persistence.LoadScene(scene, () =>
+        {
+            if (action != null)
+            {
+                action();
+            }
+            DialogBox.Keep(false);
+        });
     }
 
     /// <summary>
@@ -47,10 +58,12 @@ public static class API
     }
 
     /// <summary>
-    /// Home in the dress scene: gold, the consent tip when due and the day's sign-in when due.
+    /// Home in the dress scene at normal speed: gold, the consent tip when due and the day's sign-in
+    /// when due.
     /// </summary>
     public static void LoadDress()
     {
+        Time.timeScale = 1f;
         SetUiRoot();
         UIManager.CloseAllWindows();
         UIManager.OpenWindow<HomeView>();

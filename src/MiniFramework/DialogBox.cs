@@ -6,7 +6,8 @@ using MiniFramework;
 
 /// <summary>
 /// A question under the UI root (prefab UI/Prefab/DialogBox): "sure" and "cancel" call their
-/// action and close it; without a cancel action the cancel button is hidden.
+/// action and close it; without a cancel action the cancel button is hidden. It stays until answered,
+/// also over a scene change.
 /// </summary>
 public class DialogBox : MonoBehaviour
 {
@@ -28,5 +29,25 @@ public class DialogBox : MonoBehaviour
             cancel();
             Destroy(go);
         });
+    }
+
+    /// <summary>
+    /// Carries the unanswered questions over a scene change: true takes them off the UI root and
+    /// keeps them, false puts them on top of the UI root of the scene loaded.
+    /// </summary>
+    public static void Keep(bool isKept)
+    {
+        foreach (DialogBox d in FindObjectsOfType<DialogBox>())
+        {
+            if (isKept)
+            {
+                d.transform.SetParent(null, false);
+                DontDestroyOnLoad(d.gameObject);
+            }
+            else
+            {
+                d.transform.SetParent(UIManager.UiRoot, false);
+            }
+        }
     }
 }

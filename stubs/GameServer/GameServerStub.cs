@@ -14,7 +14,7 @@ namespace GameServer
 {
     /// <summary>
     /// Listens at the serverUrl of the game's Constant.json. Settings (read per request):
-    /// GAMESERVER_VERSION_TYPE (default 0), GAMESERVER_MIN_APP_VERSION (default "1.0.0"),
+    /// GAMESERVER_VERSION_TYPE (default 0), GAMESERVER_VERSION_FORCED (default 0), GAMESERVER_MIN_APP_VERSION (default "1.0.0"),
     /// GAMESERVER_FAIL_BUNDLES=1 (bundles answer 500).
     /// </summary>
     public class GameServerStub
@@ -108,7 +108,7 @@ namespace GameServer
             {
                 ["cversion"] = 1,
                 ["general"] = new { download_stage_count = 3, min_stage_reserve = 3 },
-                ["version"] = new { type = int.Parse(Env("GAMESERVER_VERSION_TYPE", "0")), forced = 0, url = ServerUrl + "/app" },
+                ["version"] = new { type = int.Parse(Env("GAMESERVER_VERSION_TYPE", "0")), forced = int.Parse(Env("GAMESERVER_VERSION_FORCED", "0")), url = ServerUrl + "/app" },
                 ["stages"] = new { main = ids.Select(Entry).ToArray() },
                 ["ui"] = new { main = new[] { Entry(10001), Entry(10003) } },
             };

@@ -34,15 +34,20 @@ public static class TopGdprTips
 
 public static class RenveVanHelper
 {
-    /// <summary>
-    /// True 3 s of game time after Init.
-    /// </summary>
     public static bool inited;
 
-    public static void Init()
+    /// <summary>
+    /// Ready after env GAME_CONFIG_SECONDS of game time (default 3): sets inited, then calls onReady.
+    /// </summary>
+    public static void Init(Action onReady)
     {
         Debug.Log("remote config: start");
-        ServiceClock.After(3f, () => inited = true);
+        string seconds = Environment.GetEnvironmentVariable("GAME_CONFIG_SECONDS");
+        ServiceClock.After(string.IsNullOrEmpty(seconds) ? 3f : float.Parse(seconds, System.Globalization.CultureInfo.InvariantCulture), () =>
+        {
+            inited = true;
+            onReady();
+        });
     }
 
     /// <summary>

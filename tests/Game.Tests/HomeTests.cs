@@ -153,21 +153,30 @@ public class HomeTests
     }
 
     [Fact]
-    public void AServerVersionTypeOneShowsTheUpdateDialogWhoseOkOpensTheDownload()
+    public void AForcedUpdateDialogStaysOverHomeWithoutCancelUntilOkOpensTheDownload()
     {
         Environment.SetEnvironmentVariable("GAMESERVER_VERSION_TYPE", "1");
+        Environment.SetEnvironmentVariable("GAMESERVER_VERSION_FORCED", "1");
         try
         {
             World.Fresh();
             Host.Start();
             World.WaitFor(() => World.Active("UIRoot/DialogBox"), 2);
             Assert.Equal(Common.GetString("10039"), World.Text("UIRoot/DialogBox/Text"));
+            Assert.False(World.Active("UIRoot/DialogBox/cancel"));
+            World.WaitFor(() => UIManager.GetWindow<HomeView>() != null, 10);
+            World.Wait(1);
+            Transform dialog = GameObject.Find("UIRoot/DialogBox").transform;
+            Assert.Equal(dialog, dialog.parent.GetChild(dialog.parent.childCount - 1));
             World.Click("UIRoot/DialogBox/sure");
             Assert.Contains(WebApi.GetDownAppURL(), World.Log.ToString());
+            World.Wait(1);
+            Assert.Null(GameObject.Find("UIRoot/DialogBox"));
         }
         finally
         {
             Environment.SetEnvironmentVariable("GAMESERVER_VERSION_TYPE", null);
+            Environment.SetEnvironmentVariable("GAMESERVER_VERSION_FORCED", null);
         }
     }
 }

@@ -80,14 +80,25 @@ public class LevelTests
     }
 
     [Fact]
-    public void DoubleShowsForAPassedChoiceAndAWrongPickSetsTheSpeedBack()
+    public void DoubleShowsForAPassedChoiceAndAWrongPickOrHomeSetsTheSpeedBack()
     {
         World.StartToHome();
         UserData.Single.PassChoose(1001, 2);
-        World.Click("UIRoot/HomeView/ClickArea");
-        World.WaitFor(() => World.Active("UIRoot/MainView/Double") && ActionMap.isPlay, 3);
-        World.Click("UIRoot/MainView/Double");
-        Assert.Equal(2f, Time.timeScale);
+        for (int i = 0; i < 2; i++)
+        {
+            World.Click("UIRoot/HomeView/ClickArea");
+            World.WaitFor(() => World.Active("UIRoot/MainView/Double") && ActionMap.isPlay, 3);
+            World.Click("UIRoot/MainView/Double");
+            Assert.Equal(2f, Time.timeScale);
+            if (i == 0)
+            {
+                World.Click("UIRoot/MainView/Home");
+                World.WaitFor(() => UIManager.GetWindow<HomeView>() != null, 3);
+                Assert.Equal(1f, Time.timeScale);
+                // Home leaves isPlay set: cleared, the wait above sees the next story start.
+                ActionMap.isPlay = false;
+            }
+        }
         World.Pick(0, 1);
         World.WaitFor(() => World.Active("UIRoot/GameOverView"), 5);
         Assert.Equal(1f, Time.timeScale);
