@@ -12,14 +12,54 @@ public class Conf
     private static StoriesItems _storiesItems;
 
     /// <summary>The main levels: {"levels":[...]}, index = id - 1001.</summary>
-    public static JsonData mapJD { get { return _mapJD ?? (_mapJD = Load<JsonData>("Conf/levels")); } }
+    public static JsonData mapJD
+    {
+        get
+        {
+            if (_mapJD == null)
+            {
+                _mapJD = Load<JsonData>("Conf/levels");
+            }
+            return _mapJD;
+        }
+    }
 
     /// <summary>The side stories' levels: {"levels":[...]}, index = id - 2001.</summary>
-    public static JsonData branchMapJD { get { return _branchMapJD ?? (_branchMapJD = Load<JsonData>("Conf/branchLevels")); } }
+    public static JsonData branchMapJD
+    {
+        get
+        {
+            if (_branchMapJD == null)
+            {
+                _branchMapJD = Load<JsonData>("Conf/branchLevels");
+            }
+            return _branchMapJD;
+        }
+    }
 
-    public static LevelItems levelItems { get { return _levelItems ?? (_levelItems = new LevelItems()); } }
+    public static LevelItems levelItems
+    {
+        get
+        {
+            if (_levelItems == null)
+            {
+                _levelItems = new LevelItems();
+            }
+            return _levelItems;
+        }
+    }
 
-    public static StoriesItems storiesItems { get { return _storiesItems ?? (_storiesItems = Load<StoriesItems>("Conf/stories")); } }
+    public static StoriesItems storiesItems
+    {
+        get
+        {
+            if (_storiesItems == null)
+            {
+                _storiesItems = Load<StoriesItems>("Conf/stories");
+            }
+            return _storiesItems;
+        }
+    }
 
     /// <summary>
     /// Reads a json TextAsset: as JsonData, or mapped onto T's public fields.

@@ -26,7 +26,11 @@ public class LevelItems
         foreach (string k in keys)
         {
             LevelTemplate t = LevelTemplate.Dic()[k];
-            var item = new LevelItem { key = int.Parse(k), storyType = t.storyType, isBranchTip = t.isBranchTip, storyNum = t.storyNum };
+            LevelItem item = new LevelItem();
+            item.key = int.Parse(k);
+            item.storyType = t.storyType;
+            item.isBranchTip = t.isBranchTip;
+            item.storyNum = t.storyNum;
             list.Add(item);
             dic[item.key] = item;
         }

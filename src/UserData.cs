@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using LitJson;
 using MiniFramework;
 using UnityEngine;
@@ -28,20 +27,51 @@ public class UserData
     /// <summary>What is saved. Dictionaries are keyed by level id, story name or category name.</summary>
     public class Data
     {
-        public int currLevel = 1001, maxUnlockLevel = 1001, gold = 100, signDays;
-        public bool isShake = true, guideActive = true, isBranchMark, isBranchOpened;
+        public int currLevel = 1001;
+        public int maxUnlockLevel = 1001;
+        public int gold = 100;
+        public int signDays;
+        public bool isShake = true;
+        public bool guideActive = true;
+        public bool isBranchMark;
+        public bool isBranchOpened;
         public string signDate = "";
-        /// <summary>Owned items (besides the _01 ones), bought store keys, third options ("level:choose"), opened story levels, finished stories.</summary>
-        public List<string> owned = new List<string>(), bought = new List<string>(), thirdOptions = new List<string>(), branchUnlocks = new List<string>(), branchFirst = new List<string>();
-        /// <summary>Passes per level, highest choice passed per level, levels passed per story, index worn per category.</summary>
-        public Dictionary<string, int> levelPass = new Dictionary<string, int>(), choosePass = new Dictionary<string, int>(), branchPass = new Dictionary<string, int>(), equip = new Dictionary<string, int>();
+        /// <summary>Owned items (besides the _01 ones).</summary>
+        public List<string> owned = new List<string>();
+        /// <summary>Bought store keys.</summary>
+        public List<string> bought = new List<string>();
+        /// <summary>Third options unlocked, "level:choose".</summary>
+        public List<string> thirdOptions = new List<string>();
+        /// <summary>Opened story levels.</summary>
+        public List<string> branchUnlocks = new List<string>();
+        /// <summary>Finished stories.</summary>
+        public List<string> branchFirst = new List<string>();
+        /// <summary>Passes per level.</summary>
+        public Dictionary<string, int> levelPass = new Dictionary<string, int>();
+        /// <summary>Highest choice passed per level.</summary>
+        public Dictionary<string, int> choosePass = new Dictionary<string, int>();
+        /// <summary>Levels passed per story.</summary>
+        public Dictionary<string, int> branchPass = new Dictionary<string, int>();
+        /// <summary>Index worn per category.</summary>
+        public Dictionary<string, int> equip = new Dictionary<string, int>();
     }
 
     private const string PrefsKey = "UserData";
     private static UserData single;
     private readonly Data d;
 
-    public static UserData Single { get { return single ?? (single = new UserData()); } }
+    public static UserData Single
+    {
+        get
+        {
+            if (single == null)
+            {
+                single = new UserData();
+            }
+            return single;
+        }
+    }
+
     /// <summary>The story being played (set by the stories screens).</summary>
     public static StoriesItems.StoriesItem currBranchTemplete;
     /// <summary>A side story's level is on (its pass does not touch the main progress).</summary>
@@ -75,7 +105,16 @@ public class UserData
     }
 
     #region Levels
-    public int currLevel { get { return d.currLevel; } set { d.currLevel = value; Save(); } }
+    public int currLevel
+    {
+        get { return d.currLevel; }
+        set
+        {
+            d.currLevel = value;
+            Save();
+        }
+    }
+
     /// <summary>The newest playable main level: one past the newest passed.</summary>
     public int maxUnlockLevel { get { return d.maxUnlockLevel; } }
 
@@ -97,7 +136,10 @@ public class UserData
     }
 
     /// <summary>True while the level has been passed exactly once.</summary>
-    public bool IsFirstPass(int level) { return Get(d.levelPass, level) == 1; }
+    public bool IsFirstPass(int level)
+    {
+        return Get(d.levelPass, level) == 1;
+    }
 
     /// <summary>A right pick on the level's choice chooseId.</summary>
     public void PassChoose(int level, int chooseId)
@@ -108,9 +150,15 @@ public class UserData
     }
 
     /// <summary>The choice (and so every earlier one) of the level was passed before.</summary>
-    public bool CheckChooseIDIsPass(int level, int chooseId) { return chooseId <= Get(d.choosePass, level, -1); }
+    public bool CheckChooseIDIsPass(int level, int chooseId)
+    {
+        return chooseId <= Get(d.choosePass, level, -1);
+    }
 
-    public bool CheckThirdOption(int level, int chooseId) { return d.thirdOptions.Contains(level + ":" + chooseId); }
+    public bool CheckThirdOption(int level, int chooseId)
+    {
+        return d.thirdOptions.Contains(level + ":" + chooseId);
+    }
 
     public void UnLockThirdOption(int level, int chooseId)
     {
@@ -125,21 +173,64 @@ public class UserData
     public int gold
     {
         get { return d.gold; }
-        set { d.gold = value; Save(); MsgHandle.Instance.Dispatcher(Define.Msg.REFRESH_GOLD); }
+        set
+        {
+            d.gold = value;
+            Save();
+            MsgHandle.Instance.Dispatcher(Define.Msg.REFRESH_GOLD);
+        }
     }
 
-    public bool isShake { get { return d.isShake; } set { d.isShake = value; Save(); } }
-    public bool GuideActive { get { return d.guideActive; } set { d.guideActive = value; Save(); } }
+    public bool isShake
+    {
+        get { return d.isShake; }
+        set
+        {
+            d.isShake = value;
+            Save();
+        }
+    }
+
+    public bool GuideActive
+    {
+        get { return d.guideActive; }
+        set
+        {
+            d.guideActive = value;
+            Save();
+        }
+    }
+
     public bool isNoADS { get { return d.bought.Contains("NoAds"); } }
     /// <summary>Interstitials may show.</summary>
     public bool isCheckIns { get { return !isNoADS; } }
     /// <summary>The stories button's mark was seen.</summary>
-    public bool isBranchMark { get { return d.isBranchMark; } set { d.isBranchMark = value; Save(); } }
-    public bool isBranchOpened { get { return d.isBranchOpened; } set { d.isBranchOpened = value; Save(); } }
+    public bool isBranchMark
+    {
+        get { return d.isBranchMark; }
+        set
+        {
+            d.isBranchMark = value;
+            Save();
+        }
+    }
+
+    public bool isBranchOpened
+    {
+        get { return d.isBranchOpened; }
+        set
+        {
+            d.isBranchOpened = value;
+            Save();
+        }
+    }
     #endregion
 
     #region Wardrobe and room
-    public bool CheckIsOwn(string key) { return key.EndsWith("_01") || d.owned.Contains(key); }
+    public bool CheckIsOwn(string key)
+    {
+        return key.EndsWith("_01") || d.owned.Contains(key);
+    }
 
     /// <summary>Owns and wears the item; furniture also goes into unLockDress for the room's change.</summary>
     public void UnLock(ItemTemplate it)
@@ -158,36 +249,70 @@ public class UserData
         d.equip[key.Substring(0, i)] = int.Parse(key.Substring(i + 1));
     }
 
-    public void SaveDressInfo() { Save(); }
+    public void SaveDressInfo()
+    {
+        Save();
+    }
 
     /// <summary>Nothing more to do: the girl and the room show what GetEquipDressDic gives.</summary>
-    public void AddToShow(ItemTemplate it) { }
+    public void AddToShow(ItemTemplate it)
+    {
+    }
 
     /// <summary>Every category name to the index worn (1 by default).</summary>
     public Dictionary<string, int> GetEquipDressDic()
     {
-        return Enum.GetNames(typeof(DressType)).ToDictionary(n => n, n => Get(d.equip, n, 1));
+        Dictionary<string, int> dic = new Dictionary<string, int>();
+        foreach (string n in Enum.GetNames(typeof(DressType)))
+        {
+            dic.Add(n, Get(d.equip, n, 1));
+        }
+        return dic;
     }
 
-    public int GetEquipDressIndex(DressType type) { return Get(d.equip, type, 1); }
+    public int GetEquipDressIndex(DressType type)
+    {
+        return Get(d.equip, type, 1);
+    }
 
-    public bool CheckActiveItem() { return GetActiveItem() != null; }
+    public bool CheckActiveItem()
+    {
+        return GetActiveItem() != null;
+    }
 
     /// <summary>The level reward to come: the first RewardsTemplate item (by key 1, 2, ...) not owned yet, or null.</summary>
     public ItemTemplate GetActiveItem()
     {
-        return RewardsTemplate.Dic().Values.OrderBy(r => int.Parse(r.key))
-            .Select(r => ItemTemplate.Tem(r.itemId)).FirstOrDefault(it => it != null && !CheckIsOwn(it.key));
+        List<RewardsTemplate> rewards = new List<RewardsTemplate>(RewardsTemplate.Dic().Values);
+        rewards.Sort((a, b) => int.Parse(a.key).CompareTo(int.Parse(b.key)));
+        for (int i = 0; i < rewards.Count; i++)
+        {
+            ItemTemplate it = ItemTemplate.Tem(rewards[i].itemId);
+            if (it != null && !CheckIsOwn(it.key))
+            {
+                return it;
+            }
+        }
+        return null;
     }
     #endregion
 
     #region Side stories
-    public int GetBranchPassCnt(StoriesItems.StoriesItem bt) { return Get(d.branchPass, bt.name); }
+    public int GetBranchPassCnt(StoriesItems.StoriesItem bt)
+    {
+        return Get(d.branchPass, bt.name);
+    }
 
     /// <summary>The levels in the story.</summary>
-    public int GetBranchProCnt(StoriesItems.StoriesItem bt) { return bt.end - bt.begin + 1; }
+    public int GetBranchProCnt(StoriesItems.StoriesItem bt)
+    {
+        return bt.end - bt.begin + 1;
+    }
 
-    public float GetBranchProcess(StoriesItems.StoriesItem bt) { return (float)GetBranchPassCnt(bt) / GetBranchProCnt(bt); }
+    public float GetBranchProcess(StoriesItems.StoriesItem bt)
+    {
+        return (float)GetBranchPassCnt(bt) / GetBranchProCnt(bt);
+    }
 
     /// <summary>The next level to play: begin + levels passed, back to begin after the end.</summary>
     public int GetBranchCurrLevel(StoriesItems.StoriesItem bt)
@@ -231,12 +356,18 @@ public class UserData
         Save();
     }
 
-    public bool IsFristPassBranch(StoriesItems.StoriesItem bt) { return d.branchFirst.Contains(bt.name); }
+    public bool IsFristPassBranch(StoriesItems.StoriesItem bt)
+    {
+        return d.branchFirst.Contains(bt.name);
+    }
     #endregion
 
     #region Sign-in
     /// <summary>Today's index 0..6 in the seven days when a reward is due, -1 when signed today.</summary>
-    public int SigninIndex() { return d.signDate == DateTime.Now.Date.ToString("yyyy-MM-dd") ? -1 : d.signDays % 7; }
+    public int SigninIndex()
+    {
+        return d.signDate == DateTime.Now.Date.ToString("yyyy-MM-dd") ? -1 : d.signDays % 7;
+    }
 
     /// <summary>Records a day's reward today (a second call the same day takes the next day early).</summary>
     public void AwardSignin()
@@ -265,13 +396,26 @@ public class UserData
     {
         IapStore.Restore(ids =>
         {
-            var found = StoreTemplate.Dic().Values.Where(t => ids.Contains(t.IapId)).ToList();
-            found.ForEach(t => Grant(t.key));
+            List<StoreTemplate> found = new List<StoreTemplate>();
+            foreach (StoreTemplate t in StoreTemplate.Dic().Values)
+            {
+                if (ids.Contains(t.IapId))
+                {
+                    found.Add(t);
+                }
+            }
+            for (int i = 0; i < found.Count; i++)
+            {
+                Grant(found[i].key);
+            }
             if (found.Count > 0 && callback != null) callback();
         });
     }
 
-    public bool GetStoreTempleteUnlock(StoreTemplate t) { return d.bought.Contains(t.key); }
+    public bool GetStoreTempleteUnlock(StoreTemplate t)
+    {
+        return d.bought.Contains(t.key);
+    }
 
     /// <summary>Owns the store item: NoAds stops the ads, BuyPre opens the purchase stories.</summary>
     private void Grant(string key)
@@ -283,14 +427,49 @@ public class UserData
     #endregion
 
     #region Events (analytics)
-    public void SendGameStartMt(int chooseId = 0) { DeltaDNAEventHelper.TrackEvent("gameStart", API.DdnaLevelId, chooseId); }
-    public void SendChooseStartMT() { DeltaDNAEventHelper.TrackEvent("chooseStart", API.DdnaLevelId, ChooseId); }
-    public void SendDailyReward(DailyReward type) { DeltaDNAEventHelper.TrackEvent("dailyReward", type, d.signDays % 7); }
-    public void SendNewOutfifMT(NewOutfif type) { DeltaDNAEventHelper.TrackEvent("newOutfit", API.DdnaLevelId, type); }
-    public void SendNetConnectMt(NetConnect type) { DeltaDNAEventHelper.TrackEvent("netConnect", API.DdnaLevelId, type); }
-    public void SendGetSkin(string key, int buyType, SkinSource source) { DeltaDNAEventHelper.TrackEvent("getSkin", key, buyType, source); }
-    public void SendGetFurniture(string key, int buyType, SkinSource source) { DeltaDNAEventHelper.TrackEvent("getFurniture", key, buyType, source); }
-    public void SendSaveFurniture(string key) { DeltaDNAEventHelper.TrackEvent("saveFurniture", key); }
-    public void SendPremiumStoryMT(PremiumStoryType type) { DeltaDNAEventHelper.TrackEvent("premiumStory", type); }
+    public void SendGameStartMt(int chooseId = 0)
+    {
+        DeltaDNAEventHelper.TrackEvent("gameStart", API.DdnaLevelId, chooseId);
+    }
+
+    public void SendChooseStartMT()
+    {
+        DeltaDNAEventHelper.TrackEvent("chooseStart", API.DdnaLevelId, ChooseId);
+    }
+
+    public void SendDailyReward(DailyReward type)
+    {
+        DeltaDNAEventHelper.TrackEvent("dailyReward", type, d.signDays % 7);
+    }
+
+    public void SendNewOutfifMT(NewOutfif type)
+    {
+        DeltaDNAEventHelper.TrackEvent("newOutfit", API.DdnaLevelId, type);
+    }
+
+    public void SendNetConnectMt(NetConnect type)
+    {
+        DeltaDNAEventHelper.TrackEvent("netConnect", API.DdnaLevelId, type);
+    }
+
+    public void SendGetSkin(string key, int buyType, SkinSource source)
+    {
+        DeltaDNAEventHelper.TrackEvent("getSkin", key, buyType, source);
+    }
+
+    public void SendGetFurniture(string key, int buyType, SkinSource source)
+    {
+        DeltaDNAEventHelper.TrackEvent("getFurniture", key, buyType, source);
+    }
+
+    public void SendSaveFurniture(string key)
+    {
+        DeltaDNAEventHelper.TrackEvent("saveFurniture", key);
+    }
+
+    public void SendPremiumStoryMT(PremiumStoryType type)
+    {
+        DeltaDNAEventHelper.TrackEvent("premiumStory", type);
+    }
     #endregion
 }

@@ -19,7 +19,9 @@ namespace MiniFramework
         /// <summary>
         /// Called by UIManager on every open with the OpenWindow parameters.
         /// </summary>
-        public virtual void Init(params object[] args) { }
+        public virtual void Init(params object[] args)
+        {
+        }
 
         public virtual void Close()
         {
@@ -34,7 +36,9 @@ namespace MiniFramework
             }
         }
 
-        protected virtual void Start() { }
+        protected virtual void Start()
+        {
+        }
 
         protected virtual void OnDestroy()
         {

@@ -14,34 +14,76 @@ namespace MiniFramework
 
         private readonly Dictionary<string, List<Delegate>> handlers = new Dictionary<string, List<Delegate>>();
 
-        public void Add(string msg, UnityAction handler) { AddHandler(msg, handler); }
-        public void Add<T>(string msg, UnityAction<T> handler) { AddHandler(msg, handler); }
-        public void Add<T1, T2>(string msg, UnityAction<T1, T2> handler) { AddHandler(msg, handler); }
-        public void Add<T1, T2, T3>(string msg, UnityAction<T1, T2, T3> handler) { AddHandler(msg, handler); }
+        public void Add(string msg, UnityAction handler)
+        {
+            AddHandler(msg, handler);
+        }
 
-        public void Remove(string msg, UnityAction handler) { RemoveHandler(msg, handler); }
-        public void Remove<T>(string msg, UnityAction<T> handler) { RemoveHandler(msg, handler); }
-        public void Remove<T1, T2>(string msg, UnityAction<T1, T2> handler) { RemoveHandler(msg, handler); }
-        public void Remove<T1, T2, T3>(string msg, UnityAction<T1, T2, T3> handler) { RemoveHandler(msg, handler); }
+        public void Add<T>(string msg, UnityAction<T> handler)
+        {
+            AddHandler(msg, handler);
+        }
+
+        public void Add<T1, T2>(string msg, UnityAction<T1, T2> handler)
+        {
+            AddHandler(msg, handler);
+        }
+
+        public void Add<T1, T2, T3>(string msg, UnityAction<T1, T2, T3> handler)
+        {
+            AddHandler(msg, handler);
+        }
+
+        public void Remove(string msg, UnityAction handler)
+        {
+            RemoveHandler(msg, handler);
+        }
+
+        public void Remove<T>(string msg, UnityAction<T> handler)
+        {
+            RemoveHandler(msg, handler);
+        }
+
+        public void Remove<T1, T2>(string msg, UnityAction<T1, T2> handler)
+        {
+            RemoveHandler(msg, handler);
+        }
+
+        public void Remove<T1, T2, T3>(string msg, UnityAction<T1, T2, T3> handler)
+        {
+            RemoveHandler(msg, handler);
+        }
 
         public void Dispatcher(string msg)
         {
-            foreach (UnityAction h in Handlers<UnityAction>(msg)) h();
+            foreach (UnityAction h in Handlers<UnityAction>(msg))
+            {
+                h();
+            }
         }
 
         public void Dispatcher<T>(string msg, T a)
         {
-            foreach (UnityAction<T> h in Handlers<UnityAction<T>>(msg)) h(a);
+            foreach (UnityAction<T> h in Handlers<UnityAction<T>>(msg))
+            {
+                h(a);
+            }
         }
 
         public void Dispatcher<T1, T2>(string msg, T1 a, T2 b)
         {
-            foreach (UnityAction<T1, T2> h in Handlers<UnityAction<T1, T2>>(msg)) h(a, b);
+            foreach (UnityAction<T1, T2> h in Handlers<UnityAction<T1, T2>>(msg))
+            {
+                h(a, b);
+            }
         }
 
         public void Dispatcher<T1, T2, T3>(string msg, T1 a, T2 b, T3 c)
         {
-            foreach (UnityAction<T1, T2, T3> h in Handlers<UnityAction<T1, T2, T3>>(msg)) h(a, b, c);
+            foreach (UnityAction<T1, T2, T3> h in Handlers<UnityAction<T1, T2, T3>>(msg))
+            {
+                h(a, b, c);
+            }
         }
 
         private void AddHandler(string msg, Delegate handler)

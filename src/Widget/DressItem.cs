@@ -11,19 +11,21 @@ namespace Widget
     {
         private Image icon;
         private Text price;
-        private GameObject video, story, own, use;
+        private GameObject video;
+        private GameObject story;
+        private GameObject own;
+        private GameObject use;
 
         public static DressItem Create(Transform trs)
         {
-            return new DressItem
-            {
-                icon = trs.Find("Icon").GetComponent<Image>(),
-                price = trs.Find("Price").GetComponent<Text>(),
-                video = trs.Find("Video").gameObject,
-                story = trs.Find("Story").gameObject,
-                own = trs.Find("Own").gameObject,
-                use = trs.Find("Use").gameObject,
-            };
+            DressItem item = new DressItem();
+            item.icon = trs.Find("Icon").GetComponent<Image>();
+            item.price = trs.Find("Price").GetComponent<Text>();
+            item.video = trs.Find("Video").gameObject;
+            item.story = trs.Find("Story").gameObject;
+            item.own = trs.Find("Own").gameObject;
+            item.use = trs.Find("Use").gameObject;
+            return item;
         }
 
         public void Refresh(ItemTemplate it)

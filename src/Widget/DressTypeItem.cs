@@ -13,7 +13,10 @@ namespace Widget
 
         public static DressTypeItem Create(Transform trs)
         {
-            return new DressTypeItem { name = trs.Find("Name").GetComponent<Text>(), select = trs.Find("Select").gameObject };
+            DressTypeItem item = new DressTypeItem();
+            item.name = trs.Find("Name").GetComponent<Text>();
+            item.select = trs.Find("Select").gameObject;
+            return item;
         }
 
         public void Refresh(string typeName)

@@ -13,7 +13,10 @@ namespace Widget
 
         public static HomeAni Create(Transform trs)
         {
-            return new HomeAni { trs = trs, y = trs.localPosition.y };
+            HomeAni ani = new HomeAni();
+            ani.trs = trs;
+            ani.y = trs.localPosition.y;
+            return ani;
         }
 
         public void Open(bool isShow)

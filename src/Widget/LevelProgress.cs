@@ -36,7 +36,11 @@ namespace Widget
         public int cnt
         {
             get { return _cnt; }
-            set { _cnt = value; Show(); }
+            set
+            {
+                _cnt = value;
+                Show();
+            }
         }
 
         /// <summary> Level id, shown as "Level N" </summary>
@@ -51,7 +55,11 @@ namespace Widget
         /// </summary>
         public bool progressAdd
         {
-            set { step++; Show(); }
+            set
+            {
+                step++;
+                Show();
+            }
         }
 
         /// <summary> One step back (on RESET_MARK) </summary>

@@ -12,7 +12,10 @@ namespace Widget
 
         public static MarkButton Create(Transform trs)
         {
-            return new MarkButton { transform = trs, mark = trs.Find("Mark").gameObject };
+            MarkButton btn = new MarkButton();
+            btn.transform = trs;
+            btn.mark = trs.Find("Mark").gameObject;
+            return btn;
         }
 
         /// <summary>

@@ -19,7 +19,10 @@ namespace Widget
 
         public static SignItem Create(Transform trs)
         {
-            return new SignItem { trs = trs, icon = trs.Find("Icon") };
+            SignItem item = new SignItem();
+            item.trs = trs;
+            item.icon = trs.Find("Icon");
+            return item;
         }
 
         public int gold

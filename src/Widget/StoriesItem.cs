@@ -18,12 +18,11 @@ namespace Widget
 
         public static StoriesItem Create(Transform trs)
         {
-            return new StoriesItem
-            {
-                name = trs.Find("Name").GetComponent<Text>(),
-                icon = trs.Find("Icon").GetComponent<Image>(),
-                lockMark = trs.Find("Lock").gameObject,
-            };
+            StoriesItem item = new StoriesItem();
+            item.name = trs.Find("Name").GetComponent<Text>();
+            item.icon = trs.Find("Icon").GetComponent<Image>();
+            item.lockMark = trs.Find("Lock").gameObject;
+            return item;
         }
 
         public void Refresh(int id)
