@@ -27,7 +27,11 @@ public class BranchShowView : BaseView
         Close();
         UserData u = UserData.Single;
         var list = Conf.storiesItems.list;
-        var story = list.Find(s => s.type == 1 && !u.CheckBranchLevelUnlokck(s, u.GetBranchCurrLevel(s))) ?? list[0];
+        var story = list.Find(s => s.type == 1 && !u.CheckBranchLevelUnlokck(s, u.GetBranchCurrLevel(s)));
+        if (story == null)
+        {
+            story = list[0];
+        }
         Create(story, () => API.LoadSceneAnysc(API.Scene.DRESSSCENE, API.LoadDress));
     }
 }
