@@ -1,4 +1,3 @@
-// Global, as WebApi uses it without MiniFramework.
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

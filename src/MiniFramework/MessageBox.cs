@@ -1,4 +1,3 @@
-// Global, as ResourceManager uses it without MiniFramework.
 using UnityEngine;
 using UnityEngine.UI;
 using MiniFramework;

@@ -1,6 +1,6 @@
-// Global, as ResourcesLoad uses it without MiniFramework.
 using System.IO;
 using System.Security.Cryptography;
+using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -52,7 +52,14 @@ public static class Utils
     {
         using (FileStream fs = File.OpenRead(path))
         {
-            return System.Convert.ToHexString(MD5.HashData(fs)).ToLowerInvariant();
+            MD5 md5 = MD5.Create();
+            byte[] hash = md5.ComputeHash(fs);
+            StringBuilder sb = new StringBuilder();
+            for (int i = 0; i < hash.Length; i++)
+            {
+                sb.Append(hash[i].ToString("x2"));
+            }
+            return sb.ToString();
         }
     }
 }
