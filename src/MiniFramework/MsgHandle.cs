@@ -94,7 +94,7 @@ namespace MiniFramework
                 list = new List<Delegate>();
                 handlers[msg] = list;
             }
-            if (!list.Contains(handler)) list.Add(handler);
+            list.Add(handler);
         }
 
         private void RemoveHandler(string msg, Delegate handler)
@@ -105,7 +105,7 @@ namespace MiniFramework
 
         /// <summary>
         /// The handlers of msg of delegate type D, each checked again just before its call, so one
-        /// removed meanwhile or belonging to a destroyed object is skipped.
+        /// removed meanwhile is skipped.
         /// </summary>
         private IEnumerable<D> Handlers<D>(string msg) where D : Delegate
         {
@@ -114,8 +114,6 @@ namespace MiniFramework
             foreach (Delegate d in list.ToArray())
             {
                 if (d.GetType() != typeof(D) || !list.Contains(d)) continue;
-                UnityEngine.Object o = d.Target as UnityEngine.Object;
-                if (!ReferenceEquals(o, null) && o == null) continue;
                 yield return (D)d;
             }
         }

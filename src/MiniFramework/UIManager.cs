@@ -53,11 +53,6 @@ namespace MiniFramework
                 T v = Find<T>(true);
                 if (v == null)
                 {
-                    if (prefab == null)
-                    {
-                        Debug.LogError("UIManager: no prefab UI/Prefab/" + typeof(T).Name);
-                        return;
-                    }
                     GameObject go = Object.Instantiate(prefab, UiRoot);
                     go.name = typeof(T).Name;
                     v = go.GetComponent<T>();
