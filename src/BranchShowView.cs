@@ -12,7 +12,6 @@ public class BranchShowView : BaseView
         BranchTipView.Create(story.begin, () =>
         {
             UserData.isBranchMap = true;
-            UserData.currBranchTemplete = story;
             API.LoadSceneAnysc(API.Scene.DRESSSCENE, API.LoadDress);
         }, onCancel);
     }

@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class Common
 {
-    public enum AdsPosition { Bottom, Top }
+    public enum AdsPosition { Bottom }
 
     private static Dictionary<string, string> strings;
 

@@ -24,21 +24,6 @@ public class ItemTemplate
     protected static Dictionary<string, ItemTemplate> msData = new Dictionary<string, ItemTemplate>();
     protected static bool msIsInit = false;
 
-    public static List<ItemTemplate> Lis(params object[] keys)
-    {
-        Dic();
-        string ks = string.Empty;
-        foreach (object k in keys)
-            ks += k.ToString() + ":";
-        List<ItemTemplate> ls = new List<ItemTemplate>();
-        foreach (KeyValuePair<string, ItemTemplate> p in msData)
-        {
-            if ((p.Key + ":").StartsWith(ks))
-                ls.Add(p.Value);
-        }
-        return ls;
-    }
-
     public static Dictionary<string, ItemTemplate> Dic()
     {
         if (!msIsInit)

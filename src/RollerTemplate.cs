@@ -14,21 +14,6 @@ public class RollerTemplate
     protected static Dictionary<string, RollerTemplate> msData = new Dictionary<string, RollerTemplate>();
     protected static bool msIsInit = false;
 
-    public static List<RollerTemplate> Lis(params object[] keys)
-    {
-        Dic();
-        string ks = string.Empty;
-        foreach (object k in keys)
-            ks += k.ToString() + ":";
-        List<RollerTemplate> ls = new List<RollerTemplate>();
-        foreach (KeyValuePair<string, RollerTemplate> p in msData)
-        {
-            if ((p.Key + ":").StartsWith(ks))
-                ls.Add(p.Value);
-        }
-        return ls;
-    }
-
     public static Dictionary<string, RollerTemplate> Dic()
     {
         if (!msIsInit)

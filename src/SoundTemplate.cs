@@ -14,21 +14,6 @@ public class SoundTemplate
     protected static Dictionary<string, SoundTemplate> msData = new Dictionary<string, SoundTemplate>();
     protected static bool msIsInit = false;
 
-    public static List<SoundTemplate> Lis(params object[] keys)
-    {
-        Dic();
-        string ks = string.Empty;
-        foreach (object k in keys)
-            ks += k.ToString() + ":";
-        List<SoundTemplate> ls = new List<SoundTemplate>();
-        foreach (KeyValuePair<string, SoundTemplate> p in msData)
-        {
-            if ((p.Key + ":").StartsWith(ks))
-                ls.Add(p.Value);
-        }
-        return ls;
-    }
-
     public static Dictionary<string, SoundTemplate> Dic()
     {
         if (!msIsInit)
