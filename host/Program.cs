@@ -1,5 +1,6 @@
 // The start: does what Unity does for this game (data paths, scene builders, first scene, frames in
-// real time) and reads commands: click PATH, wait SECONDS, show, quit.
+// real time) and reads commands: click PATH, wait SECONDS, show, quit. A path names each object from
+// a root; a name repeated among its siblings carries its sibling index (Item(Clone)#1).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -46,7 +47,7 @@ public static class Host
         switch (parts[0])
         {
             case "click":
-                GameObject go = GameObject.Find(parts[1]);
+                GameObject go = Find(parts[1]);
                 if (go == null || !go.activeInHierarchy || !PointerInput.Click(go))
                 {
                     return "no clickable object at " + parts[1] + "\n";
@@ -78,6 +79,33 @@ public static class Host
     }
 
     /// <summary>
+    /// The object at a path as Screen prints it, or null.
+    /// </summary>
+    public static GameObject Find(string path)
+    {
+        string[] parts = path.Split('/');
+        foreach (Transform root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(r => r.parent == null && r.name == parts[0]))
+        {
+            Transform t = root;
+            foreach (string part in parts.Skip(1))
+            {
+                int hash = part.LastIndexOf('#'), i;
+                t = hash > 0 && int.TryParse(part.Substring(hash + 1), out i) && i < t.childCount && t.GetChild(i).name == part.Remove(hash) ? t.GetChild(i) : t.Find(part);
+                if (t == null) break;
+            }
+            if (t != null) return t.gameObject;
+        }
+        return null;
+    }
+
+    /// <summary>A child's step in a path: its name, and its index when a sibling has the same name.</summary>
+    static string Step(Transform parent, int i)
+    {
+        string name = parent.GetChild(i).name;
+        return Enumerable.Range(0, parent.childCount).Count(j => parent.GetChild(j).name == name) > 1 ? name + "#" + i : name;
+    }
+
+    /// <summary>
     /// Every active window under the UI root with its texts, clickable objects, toggles and unfilled
     /// images, then the active roles of the level.
     /// </summary>
@@ -93,7 +121,7 @@ public static class Host
                 continue;
             }
             sb.Append("[").Append(w.name).Append("]\n");
-            Describe(w, root.name + "/" + w.name, sb);
+            Describe(w, root.name + "/" + Step(root, i), sb);
         }
         foreach (Role r in UnityEngine.Object.FindObjectsOfType<Role>())
         {
@@ -129,7 +157,7 @@ public static class Host
             Transform c = t.GetChild(i);
             if (c.gameObject.activeSelf)
             {
-                Describe(c, path + "/" + c.name, sb);
+                Describe(c, path + "/" + Step(t, i), sb);
             }
         }
     }

@@ -8,6 +8,7 @@ using Xunit;
 public class ShopTests
 {
     const string Items = "UIRoot/DressUpView/DressNode/DressItemScrollView/Viewport/Content/";
+    const string Stories = "UIRoot/StoriesView/Con/ScrollView/Viewport/Content/Item(Clone)";
 
     [Fact]
     public void TheShopBuysWithCoinsRefusesWhenShortAndTheGirlWearsTheChange()
@@ -55,7 +56,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void AVideoStoryUnlocksLevelByLevelAndItsResultFillsTheChest()
+    public void UnpaidThePurchaseStoryStaysLockedAndAVideoStoryUnlocksLevelByLevelFillingTheChest()
     {
         World.Fresh();
         for (int l = 1001; l <= 1004; l++) UserData.Single.PassLevel(l);
@@ -63,12 +64,14 @@ public class ShopTests
         World.WaitFor(() => UIManager.GetWindow<HomeView>() != null, 10);
         World.Click("UIRoot/HomeView/Plot");
         World.WaitFor(() => World.Active("UIRoot/StoriesView"), 3);
-        Transform cells = GameObject.Find("UIRoot/StoriesView/Con/ScrollView/Viewport/Content").transform;
-        World.Click("UIRoot/StoriesView/Con/ScrollView/Viewport/Content/" + cells.GetChild(1).name);
+        World.Click(Stories + "#1");
+        World.Wait(1);
+        Assert.Contains("store: purchase " + StoreTemplate.Tem("BuyPre").IapId + " unpaid", World.Log.ToString());
+        Assert.True(World.Active(Stories + "#1/Lock"));
         Assert.True(World.Active("UIRoot/StoriesView"));
         Assert.Null(Map.Ins);
 
-        World.Click("UIRoot/StoriesView/Con/ScrollView/Viewport/Content/" + cells.GetChild(0).name);
+        World.Click(Stories + "#0");
         Assert.Null(Map.Ins);
         World.WaitFor(() => Map.currRoomId == 2001 && World.Active("UIRoot/MainView"), 3);
         World.PlayRight(2001);
@@ -93,8 +96,7 @@ public class ShopTests
         World.WaitFor(() => UIManager.GetWindow<HomeView>() != null, 10);
         World.Click("UIRoot/HomeView/Plot");
         World.WaitFor(() => World.Active("UIRoot/StoriesView"), 3);
-        Transform cells = GameObject.Find("UIRoot/StoriesView/Con/ScrollView/Viewport/Content").transform;
-        World.Click("UIRoot/StoriesView/Con/ScrollView/Viewport/Content/" + cells.GetChild(0).name);
+        World.Click(Stories + "#0");
         World.WaitFor(() => Map.currRoomId == story.end && World.Active("UIRoot/MainView"), 3);
         World.PlayRight(story.end);
         World.WaitFor(() => World.Active("UIRoot/ResultBView/gift"), 25);

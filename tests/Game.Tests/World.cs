@@ -97,9 +97,10 @@ public static class World
         Assert.True(condition(), "condition not reached in " + seconds + " s");
     }
 
+    /// <summary>Whether the object at a path as the host prints it is active.</summary>
     public static bool Active(string path)
     {
-        GameObject go = GameObject.Find(path);
+        GameObject go = Host.Find(path);
         return go != null && go.activeInHierarchy;
     }
 
@@ -135,10 +136,10 @@ public static class World
         Click(path);
     }
 
-    /// <summary>Clicks the active object at a path from a root, as the host's click does.</summary>
+    /// <summary>Clicks the active object at a path as the host prints it, as the host's click does.</summary>
     public static void Click(string path)
     {
-        GameObject go = GameObject.Find(path);
+        GameObject go = Host.Find(path);
         Assert.True(go != null && go.activeInHierarchy, "no active object at " + path);
         Assert.True(PointerInput.Click(go), "nothing takes a click at " + path);
         EngineLoop.Step();
