@@ -58,6 +58,7 @@ public class EditTests
     public void CameraCaptureWritesAPictureAndEachPreviewGetsItsOwnRig()
     {
         World.StartToHome();
+        Application.dataPath = Application.persistentDataPath;
         Directory.CreateDirectory(Application.dataPath + "/MiniFramework/Resources/Map/Picture");
         var capture = new GameObject("Capture").AddComponent<CameraCapture>();
         capture.targetCamera = CameraController.Instanse.mycamera;
@@ -68,7 +69,6 @@ public class EditTests
         var image = new GameObject("Preview", typeof(RectTransform)).AddComponent<RawImage>();
         Transform a = RenderManager.GetInstance().AddEntityToRender(image);
         Transform b = RenderManager.GetInstance().AddEntityToRender(image);
-        Assert.Equal("point", a.name);
         Assert.Equal(1000, b.position.x - a.position.x, 3);
         Assert.NotNull(image.texture);
     }

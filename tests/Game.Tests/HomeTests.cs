@@ -15,10 +15,12 @@ public class HomeTests
         {
             World.Fresh();
             Host.Start();
-            Assert.True(World.Active("UIRoot/LoadView"));
+            UnityEngine.UI.Image bar = GameObject.Find("UIRoot/LoadView/Progress").GetComponent<UnityEngine.UI.Image>();
             World.Wait(1);
+            Assert.InRange(bar.fillAmount, 0.2f, 0.5f);
             Assert.Null(UIManager.GetWindow<HomeView>());
             World.WaitFor(() => UIManager.GetWindow<HomeView>() != null, 5);
+            Assert.True(bar.fillAmount > 0.9f);
             Assert.Equal("DressScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
             Assert.Equal("Level 1", World.Text("UIRoot/HomeView/LevelTex"));
             Assert.Equal("100", World.Text("UIRoot/GoldView(Clone)/con/Text"));
@@ -72,6 +74,9 @@ public class HomeTests
         World.Click("UIRoot/HomeView/LeftUp/Share");
         Assert.True(File.Exists(Common.GetShareIconPath()));
         Assert.Contains(Common.GetString("10025"), World.Log.ToString());
+        File.WriteAllBytes(Common.GetShareIconPath(), new byte[] { 1 });
+        World.Click("UIRoot/HomeView/LeftUp/Share");
+        Assert.Equal(new byte[] { 1 }, File.ReadAllBytes(Common.GetShareIconPath()));
         World.Click("UIRoot/HomeView/LeftUp/Rank");
         Assert.Contains("eaderboard", World.Log.ToString());
     }
@@ -148,6 +153,7 @@ public class HomeTests
         Host.Start();
         World.WaitFor(() => UIManager.GetWindow<HomeView>() != null, 10);
         Assert.Equal(5, UserData.Single.maxLevelCnt);
+        World.WinFromHome(1001);
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         World.WaitFor(() => UserData.Single.maxLevelCnt == 12, 5);
     }

@@ -109,12 +109,17 @@ public class LevelTests
     [Fact]
     public void TheResultScreenFollowsTheAbGroup()
     {
-        Environment.SetEnvironmentVariable("GAME_ABGROUP", "3");
         try
         {
-            World.StartToHome();
-            World.WinFromHome(1001, "ResultEView");
-            Assert.Null(UIManager.GetWindow<ResultBView>());
+            for (int group = 0; group < 4; group++)
+            {
+                Environment.SetEnvironmentVariable("GAME_ABGROUP", group.ToString());
+                string result = "Result" + "BCDE"[group] + "View";
+                World.StartToHome();
+                World.WinFromHome(1001, result);
+                World.Click("UIRoot/" + result + "/btns/Continue");
+                World.WaitFor(() => Map.currRoomId == 1002 && World.Active("UIRoot/MainView"), 3);
+            }
         }
         finally
         {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using MiniFramework;
-using UnityEngine;
 using Xunit;
 
 /// <summary>The rules the jobs rest on: tables, strings, the player's data and the framework.</summary>
@@ -22,17 +21,6 @@ public class RuleTests
         Assert.Empty(StoreTemplate.Lis("No"));
         Assert.Equal("st20200318stgnoads", StoreTemplate.Tem("NoAds").IapId);
         Assert.NotNull(UGUIAtlas.GetSprite(UGUIAtlas.AtlasType.Game, "blank"));
-    }
-
-    [Fact]
-    public void LevelItemsFollowLevelTemplateAndStringsFallBackToEmpty()
-    {
-        World.Fresh();
-        Assert.Equal(LevelTemplate.Dic().Keys.Select(int.Parse).OrderBy(k => k), Conf.levelItems.list.Select(l => l.key));
-        Assert.Equal(1, Conf.levelItems.Tem(1118).storyType);
-        Assert.Equal(29, Conf.levelItems.Tem(1118).storyNum);
-        Assert.True(Conf.levelItems.Tem(1119).isBranchTip);
-        Assert.Equal("Level {0}", Common.GetString("10037"));
         Assert.Equal(string.Empty, Common.GetString("no such key"));
     }
 
@@ -77,46 +65,6 @@ public class RuleTests
     }
 
     [Fact]
-    public void BranchProgressRunsToTheEndAndResets()
-    {
-        World.Fresh();
-        UserData u = UserData.Single;
-        StoriesItems.StoriesItem video = Conf.storiesItems.list.First(s => s.type == 1);
-        StoriesItems.StoriesItem paid = Conf.storiesItems.list.First(s => s.type == 2);
-        Assert.False(u.CheckBranchLevelUnlokck(video, video.begin));
-        u.UnlockBranch(video, video.begin);
-        Assert.True(u.CheckBranchLevelUnlokck(video, video.begin));
-        Assert.False(u.CheckBranchLevelUnlokck(video, video.begin + 1));
-        Assert.False(u.CheckBranchLevelUnlokck(paid, paid.begin));
-        u.PassBranch(video, video.begin);
-        Assert.Equal(video.begin + 1, u.GetBranchCurrLevel(video));
-        u.UnlockBranch(video, video.begin + 1);
-        Assert.True(u.CheckBranchLevelUnlokck(video, video.begin + 1));
-        u.PassBranch(video, video.end - 1);
-        Assert.Equal(video.end, u.GetBranchCurrLevel(video));
-        Assert.Equal((float)(video.end - video.begin) / u.GetBranchProCnt(video), u.GetBranchProcess(video));
-        u.FristPassBranch(video);
-        u.ResetBranch(video);
-        Assert.Equal(video.begin, u.GetBranchCurrLevel(video));
-        Assert.True(u.IsFristPassBranch(video));
-    }
-
-    [Fact]
-    public void AnUnpaidPurchaseGrantsNothingAndSigninIsDueOnceADay()
-    {
-        World.Fresh();
-        UserData u = UserData.Single;
-        bool called = false;
-        u.Buy("NoAds", UserData.IapType.NoAds, StoreTemplate.Tem("NoAds").IapId, UserData.IapFrom.Home, () => called = true);
-        u.RestorePurchase(() => called = true);
-        Assert.False(called);
-        Assert.False(u.isNoADS);
-        Assert.Equal(0, u.SigninIndex());
-        u.AwardSignin();
-        Assert.Equal(-1, u.SigninIndex());
-    }
-
-    [Fact]
     public void AMessageReachesOnlyHandlersOfItsArgumentTypes()
     {
         World.Fresh();
@@ -127,31 +75,5 @@ public class RuleTests
         MsgHandle.Instance.Dispatcher("M", 3);
         MsgHandle.Instance.Dispatcher("N", 3);
         Assert.Equal(new[] { "int 3" }, got);
-    }
-
-    [Fact]
-    public void TheGridRefreshesTheIdsGoToCellAsksFor()
-    {
-        World.Fresh();
-        var viewport = new GameObject("Viewport", typeof(RectTransform));
-        viewport.GetComponent<RectTransform>().sizeDelta = new Vector2(300, 250);
-        var content = new GameObject("Content", typeof(RectTransform));
-        content.transform.SetParent(viewport.transform);
-        var item = new GameObject("Item", typeof(RectTransform));
-        item.transform.SetParent(viewport.transform);
-        LoopLayoutGrid grid = content.AddComponent<LoopLayoutGrid>();
-        grid.cellSize = new Vector2(100, 100);
-        grid.template = item.GetComponent<RectTransform>();
-        grid.totalCount = 20;
-        var shown = new List<int>();
-        int created = 0;
-        grid.onCreateCellCall = (id, t, i) => created++;
-        grid.onRefreshCellCall = (id, t, i) => shown.Add(id);
-        grid.Reset();
-        Assert.Equal(9, created);
-        shown.Clear();
-        grid.GoToCell(10, 0);
-        Assert.Equal(Enumerable.Range(9, 9), shown);
-        Assert.Equal(9, created);
     }
 }

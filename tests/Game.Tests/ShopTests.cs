@@ -51,12 +51,13 @@ public class ShopTests
         Material curtain = GameObject.Find("Room/curtain").GetComponent<SpriteRenderer>().material;
         Assert.Equal("curtain_02", curtain.GetTexture("_TargetTex").name);
         World.Click("UIRoot/DressUpView/DressNode/Close");
-        World.Wait(1);
-        Assert.Contains("saveFurniture curtain_02", World.Log.ToString());
+        World.WaitFor(() => World.Active("UIRoot/HomeView"), 2);
+        World.Fresh(keepData: true);
+        Assert.Equal(2, UserData.Single.GetEquipDressIndex(UserData.DressType.curtain));
     }
 
     [Fact]
-    public void UnpaidThePurchaseStoryStaysLockedAndAVideoStoryUnlocksLevelByLevelFillingTheChest()
+    public void ThePurchaseStoryStaysLockedUnpaidAndAVideoStoryUnlocksLevelByLevelFillingTheChest()
     {
         World.Fresh();
         for (int l = 1001; l <= 1004; l++) UserData.Single.PassLevel(l);
@@ -78,6 +79,7 @@ public class ShopTests
         World.WaitFor(() => World.Active("UIRoot/ResultBView"), 20);
         Assert.Equal("1/3", World.Text("UIRoot/ResultBView/Box/Tex"));
         Assert.Equal(2002, UserData.Single.GetBranchCurrLevel(UserData.currBranchTemplete));
+        Assert.False(UserData.Single.CheckBranchLevelUnlokck(UserData.currBranchTemplete, 2002));
         World.WaitFor(() => World.Active("UIRoot/ResultBView/btns/Continue"), 4);
         World.Click("UIRoot/ResultBView/btns/Continue");
         World.WaitFor(() => Map.currRoomId == 2002 && World.Active("UIRoot/MainView"), 3);
@@ -102,6 +104,7 @@ public class ShopTests
         World.WaitFor(() => World.Active("UIRoot/ResultBView/gift"), 25);
         Assert.True(UserData.Single.CheckIsOwn(story.gift));
         Assert.Equal(story.begin, UserData.Single.GetBranchCurrLevel(story));
+        Assert.True(UserData.Single.IsFristPassBranch(story));
         World.WaitFor(() => World.Active("UIRoot/ResultBView/btns/Finish"), 4);
         World.Click("UIRoot/ResultBView/btns/Finish");
         World.WaitFor(() => World.Active("UIRoot/StoriesView"), 3);
