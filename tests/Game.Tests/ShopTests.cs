@@ -8,6 +8,7 @@ using Xunit;
 public class ShopTests
 {
     const string Items = "UIRoot/DressUpView/DressNode/DressItemScrollView/Viewport/Content/";
+    const string Stories = "UIRoot/StoriesView/Con/ScrollView/Viewport/Content/Item(Clone)";
 
     [Fact]
     public void TheShopBuysWithCoinsRefusesWhenShortAndTheGirlWearsTheChange()
@@ -50,12 +51,13 @@ public class ShopTests
         Material curtain = GameObject.Find("Room/curtain").GetComponent<SpriteRenderer>().material;
         Assert.Equal("curtain_02", curtain.GetTexture("_TargetTex").name);
         World.Click("UIRoot/DressUpView/DressNode/Close");
-        World.Wait(1);
-        Assert.Contains("saveFurniture curtain_02", World.Log.ToString());
+        World.WaitFor(() => World.Active("UIRoot/HomeView"), 2);
+        World.Fresh(keepData: true);
+        Assert.Equal(2, UserData.Single.GetEquipDressIndex(UserData.DressType.curtain));
     }
 
     [Fact]
-    public void AVideoStoryUnlocksLevelByLevelAndItsResultFillsTheChest()
+    public void ThePurchaseStoryStaysLockedUnpaidAndAVideoStoryUnlocksLevelByLevelFillingTheChest()
     {
         World.Fresh();
         for (int l = 1001; l <= 1004; l++) UserData.Single.PassLevel(l);
@@ -63,18 +65,21 @@ public class ShopTests
         World.WaitFor(() => UIManager.GetWindow<HomeView>() != null, 10);
         World.Click("UIRoot/HomeView/Plot");
         World.WaitFor(() => World.Active("UIRoot/StoriesView"), 3);
-        Transform cells = GameObject.Find("UIRoot/StoriesView/Con/ScrollView/Viewport/Content").transform;
-        World.Click("UIRoot/StoriesView/Con/ScrollView/Viewport/Content/" + cells.GetChild(1).name);
+        World.Click(Stories + "#1");
+        World.Wait(1);
+        Assert.Contains("store: purchase " + StoreTemplate.Tem("BuyPre").IapId + " unpaid", World.Log.ToString());
+        Assert.True(World.Active(Stories + "#1/Lock"));
         Assert.True(World.Active("UIRoot/StoriesView"));
         Assert.Null(Map.Ins);
 
-        World.Click("UIRoot/StoriesView/Con/ScrollView/Viewport/Content/" + cells.GetChild(0).name);
+        World.Click(Stories + "#0");
         Assert.Null(Map.Ins);
         World.WaitFor(() => Map.currRoomId == 2001 && World.Active("UIRoot/MainView"), 3);
         World.PlayRight(2001);
         World.WaitFor(() => World.Active("UIRoot/ResultBView"), 20);
         Assert.Equal("1/3", World.Text("UIRoot/ResultBView/Box/Tex"));
         Assert.Equal(2002, UserData.Single.GetBranchCurrLevel(UserData.currBranchTemplete));
+        Assert.False(UserData.Single.CheckBranchLevelUnlokck(UserData.currBranchTemplete, 2002));
         World.WaitFor(() => World.Active("UIRoot/ResultBView/btns/Continue"), 4);
         World.Click("UIRoot/ResultBView/btns/Continue");
         World.WaitFor(() => Map.currRoomId == 2002 && World.Active("UIRoot/MainView"), 3);
@@ -93,13 +98,13 @@ public class ShopTests
         World.WaitFor(() => UIManager.GetWindow<HomeView>() != null, 10);
         World.Click("UIRoot/HomeView/Plot");
         World.WaitFor(() => World.Active("UIRoot/StoriesView"), 3);
-        Transform cells = GameObject.Find("UIRoot/StoriesView/Con/ScrollView/Viewport/Content").transform;
-        World.Click("UIRoot/StoriesView/Con/ScrollView/Viewport/Content/" + cells.GetChild(0).name);
+        World.Click(Stories + "#0");
         World.WaitFor(() => Map.currRoomId == story.end && World.Active("UIRoot/MainView"), 3);
         World.PlayRight(story.end);
         World.WaitFor(() => World.Active("UIRoot/ResultBView/gift"), 25);
         Assert.True(UserData.Single.CheckIsOwn(story.gift));
         Assert.Equal(story.begin, UserData.Single.GetBranchCurrLevel(story));
+        Assert.True(UserData.Single.IsFristPassBranch(story));
         World.WaitFor(() => World.Active("UIRoot/ResultBView/btns/Finish"), 4);
         World.Click("UIRoot/ResultBView/btns/Finish");
         World.WaitFor(() => World.Active("UIRoot/StoriesView"), 3);
