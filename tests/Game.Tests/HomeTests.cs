@@ -8,9 +8,10 @@ using Xunit;
 public class HomeTests
 {
     [Fact]
-    public void StartFillsTheLoadingBarThenShowsHomeAndAnEuConsentTipThatClosesItself()
+    public void StartFillsTheLoadingBarThenShowsHomeOnceTheRemoteConfigIsReadyAndAnEuConsentTipThatClosesItself()
     {
         Environment.SetEnvironmentVariable("GAME_EU", "1");
+        Environment.SetEnvironmentVariable("GAME_CONFIG_SECONDS", "5");
         try
         {
             World.Fresh();
@@ -18,8 +19,9 @@ public class HomeTests
             UnityEngine.UI.Image bar = GameObject.Find("UIRoot/LoadView/Progress").GetComponent<UnityEngine.UI.Image>();
             World.Wait(1);
             Assert.InRange(bar.fillAmount, 0.2f, 0.5f);
+            World.Wait(3);
             Assert.Null(UIManager.GetWindow<HomeView>());
-            World.WaitFor(() => UIManager.GetWindow<HomeView>() != null, 5);
+            World.WaitFor(() => UIManager.GetWindow<HomeView>() != null, 2);
             Assert.True(bar.fillAmount > 0.9f);
             Assert.Equal("DressScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
             Assert.Equal("Level 1", World.Text("UIRoot/HomeView/LevelTex"));
@@ -31,6 +33,7 @@ public class HomeTests
         finally
         {
             Environment.SetEnvironmentVariable("GAME_EU", null);
+            Environment.SetEnvironmentVariable("GAME_CONFIG_SECONDS", null);
         }
     }
 
