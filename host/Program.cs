@@ -37,10 +37,9 @@ public static class Host
     }
 
     /// <summary>
-    /// Runs one command and answers with what it did; "wait" runs frames in real time unless
-    /// realTime is false (tests).
+    /// Runs one command and answers with what it did; "wait" runs frames in real time.
     /// </summary>
-    public static string Run(string line, bool realTime = true)
+    public static string Run(string line)
     {
         string[] parts = line.Trim().Split(new[] { ' ' }, 2);
         switch (parts[0])
@@ -55,17 +54,10 @@ public static class Host
                 return Screen();
             case "wait":
                 float seconds = float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture);
-                if (!realTime)
+                for (int i = 0; i < seconds * 30; i++)
                 {
-                    EngineLoop.Run(seconds);
-                }
-                else
-                {
-                    for (int i = 0; i < seconds * 30; i++)
-                    {
-                        EngineLoop.Step();
-                        Thread.Sleep(33);
-                    }
+                    EngineLoop.Step();
+                    Thread.Sleep(33);
                 }
                 return Screen();
             case "show":

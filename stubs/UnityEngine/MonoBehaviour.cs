@@ -128,14 +128,13 @@ namespace UnityEngine
         static float? dt, scale;
         public static float deltaTime { get { return dt ?? FrameTime; } internal set { dt = value; } }
         public static float time { get; internal set; }
-        internal static float unscaledTime { get; set; }
         public static float realtimeSinceStartup { get; internal set; }
         public static float timeScale { get { return scale ?? 1f; } set { scale = value; } }
         public static int frameCount { get; internal set; }
     }
 
     /// <summary>
-    /// The frame loop (stand-in only): Step runs one frame, Run steps frames covering some game time, Reset clears the world.
+    /// The frame loop (stand-in only): Step runs one frame, Reset clears the world.
     /// </summary>
     public static class EngineLoop
     {
@@ -162,7 +161,6 @@ namespace UnityEngine
             Time.frameCount++;
             Time.deltaTime = Time.FrameTime * Time.timeScale;
             Time.time += Time.deltaTime;
-            Time.unscaledTime += Time.FrameTime;
             Time.realtimeSinceStartup += Time.FrameTime;
             Input.BeginFrame();
             Networking.UnityWebRequest.PublishAll();
@@ -197,14 +195,6 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
-        /// <summary>Steps frames until that much game time has passed (no sleeping).</summary>
-        public static void Run(float seconds)
-        {
-            float end = Time.time + seconds, uend = Time.unscaledTime + seconds;
-            do Step();
-            while (Time.timeScale > 0 ? Time.time < end - 1e-4f : Time.unscaledTime < uend - 1e-4f);
-        }
-
         /// <summary>Destroys every object and clears scenes, coroutines, invokes, time and loaded assets.</summary>
         public static void Reset()
         {
@@ -213,7 +203,7 @@ namespace UnityEngine
             objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear();
             Networking.UnityWebRequest.AbortAll();
             SceneManagement.SceneManager.Clear();
-            Time.time = Time.unscaledTime = Time.realtimeSinceStartup = 0;
+            Time.time = Time.realtimeSinceStartup = 0;
             Time.frameCount = 0; Time.timeScale = 1; Time.deltaTime = Time.FrameTime;
             Input.Clear();
             Resources.ClearCache();
