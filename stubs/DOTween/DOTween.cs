@@ -31,7 +31,7 @@ namespace DG.Tweening.Core
 {
     public delegate T DOGetter<out T>();
 
-    public delegate void DOSetter<in T>(T pNewValue);
+    public delegate void DOSetter<in T>(T value);
 
     /// <summary>
     /// The hidden updater: made on first use on a DontDestroyOnLoad object, it advances every tween by Time.deltaTime.

@@ -23,7 +23,5 @@ public static class DeltaDNAEventHelper
 
 public static class AppsFlyerEventHelper
 {
-    public static void TrackEvent(string name, params object[] values) { DeltaDNAEventHelper.TrackEvent(name, values); }
-
     public static bool IsGarverenVersion() { return false; }
 }

@@ -1,7 +1,7 @@
 // Stands in for the native bridge (WJUtils, haptics) and native share (NCUtils): answers as a plain phone and logs.
 using UnityEngine;
 
-public enum UIImpactStyle { Light, Medium, Heavy }
+public enum UIImpactStyle { Light }
 
 public static class WJUtils
 {

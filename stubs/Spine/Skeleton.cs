@@ -5,7 +5,7 @@ namespace Spine
 {
     public class Skeleton
     {
-        public List<Slot> Slots = new List<Slot>();
+        readonly List<Slot> slots = new List<Slot>();
 
         /// <summary>
         /// A skeleton of the named slots, each wearing a RegionAttachment named after it.
@@ -14,13 +14,13 @@ namespace Spine
         {
             foreach (string name in slotNames)
             {
-                Slots.Add(new Slot(new SlotData(name), new RegionAttachment(name)));
+                slots.Add(new Slot(new SlotData(name), new RegionAttachment(name)));
             }
         }
 
         public Slot FindSlot(string slotName)
         {
-            return Slots.Find(s => s.Data.Name == slotName);
+            return slots.Find(s => s.Data.Name == slotName);
         }
     }
 
@@ -58,12 +58,16 @@ namespace Spine
         protected Attachment(string name) { Name = name; }
     }
 
+    /// <summary>
+    /// Keeps what SpineAttachmentChange copies from one attachment to the next; texture coordinates are
+    /// not kept, as nothing is drawn.
+    /// </summary>
     public class RegionAttachment : Attachment
     {
-        public float x, y;
-        public float[] offset = new float[8], uvs = new float[8];
+        public float y;
+        public float[] offset;
 
-        public float X { get { return x; } set { x = value; } }
+        public float X { get; set; }
         public float Y { get { return y; } set { y = value; } }
         public float Rotation { get; set; }
         public float ScaleX { get; set; } = 1;
@@ -72,19 +76,16 @@ namespace Spine
         public float Height { get; set; }
         public string Path { get; set; }
         public object RendererObject { get; set; }
-        public float[] UVs { get { return uvs; } }
 
         public RegionAttachment(string name) : base(name) { }
 
-        /// <summary>
-        /// Corner UVs in the order bottom-left, top-left, top-right, bottom-right; rotate turns the region a quarter.
-        /// </summary>
-        public void SetUVs(float u, float v, float u2, float v2, bool rotate)
-        {
-            uvs = rotate ? new[] { u2, v2, u, v2, u, v, u2, v } : new[] { u, v2, u, v, u2, v, u2, v2 };
-        }
+        public void SetUVs(float u, float v, float u2, float v2, bool rotate) { }
     }
 
+    /// <summary>
+    /// Keeps what SpineAttachmentChange copies from one attachment to the next; texture coordinates are
+    /// not worked out, as nothing is drawn.
+    /// </summary>
     public class MeshAttachment : Attachment
     {
         public int[] triangles;
@@ -103,27 +104,13 @@ namespace Spine
         public float RegionU2 { get; set; }
         public float RegionV2 { get; set; }
         public float[] RegionUVs { get; set; }
-        public float[] UVs { get; private set; }
 
         public MeshAttachment(string name) : base(name) { }
 
-        /// <summary>
-        /// Maps RegionUVs (0..1 within the region) into the region's U/V bounds.
-        /// </summary>
-        public void UpdateUVs()
-        {
-            float[] r = RegionUVs ?? new float[0];
-            float w = RegionU2 - RegionU, h = RegionV2 - RegionV;
-            UVs = new float[r.Length];
-            for (int i = 0; i + 1 < r.Length; i += 2)
-            {
-                UVs[i] = RegionRotate ? RegionU + r[i + 1] * w : RegionU + r[i] * w;
-                UVs[i + 1] = RegionRotate ? RegionV + h - r[i] * h : RegionV + r[i + 1] * h;
-            }
-        }
+        public void UpdateUVs() { }
     }
 
-    public enum TextureWrap { MirroredRepeat, ClampToEdge, Repeat }
+    public enum TextureWrap { ClampToEdge }
 
     public class AtlasPage
     {

@@ -10,8 +10,8 @@ using System.Text.Json.Nodes;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum RuntimePlatform { IPhonePlayer, Android }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
@@ -42,32 +42,18 @@ namespace UnityEngine
         public static int height { get { return h ?? 1920; } set { h = value; } }
     }
 
-    public enum KeyCode { None = 0, Escape = 27 }
+    public enum KeyCode { Escape }
 
-    /// <summary>Keys come from the host: Press(key) makes it down, held and up during the next frame.</summary>
+    /// <summary>No keyboard: the host and the tests send clicks only, so no key is ever released.</summary>
     public static class Input
     {
-        static HashSet<KeyCode> nextKeys, nowKeys;
-        static HashSet<KeyCode> next { get { return nextKeys ?? (nextKeys = new HashSet<KeyCode>()); } }
-        static HashSet<KeyCode> now { get { return nowKeys ?? (nowKeys = new HashSet<KeyCode>()); } }
-        public static void Press(KeyCode key) { next.Add(key); }
-        public static bool GetKey(KeyCode key) { return now.Contains(key); }
-        public static bool GetKeyDown(KeyCode key) { return now.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return now.Contains(key); }
-        internal static void BeginFrame() { now.UnionWith(next); next.Clear(); }
-        internal static void EndFrame() { now.Clear(); }
-        internal static void Clear() { now.Clear(); next.Clear(); }
+        public static bool GetKeyUp(KeyCode key) { return false; }
     }
 
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine("log: " + message); }
-        public static void Log(object message, Object context) { Log(message); }
-        public static void LogWarning(object message) { Log(message); }
-        public static void LogWarning(object message, Object context) { Log(message); }
         public static void LogError(object message) { Log(message); }
-        public static void LogError(object message, Object context) { Log(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogException(Exception exception) { Log("exception " + exception); }
     }
 
@@ -87,7 +73,6 @@ namespace UnityEngine
         class Store
         {
             public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
             public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
         }
         static Store store;
@@ -109,15 +94,10 @@ namespace UnityEngine
         internal static void Forget() { store = null; }
 
         public static int GetInt(string key, int defaultValue = 0) { return S.ints.TryGetValue(key, out var v) ? v : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0f) { return S.floats.TryGetValue(key, out var v) ? v : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return S.strings.TryGetValue(key, out var v) ? v : defaultValue; }
         public static void SetInt(string key, int value) { Remove(key); S.ints[key] = value; Save(); }
-        public static void SetFloat(string key, float value) { Remove(key); S.floats[key] = value; Save(); }
         public static void SetString(string key, string value) { Remove(key); S.strings[key] = value; Save(); }
-        public static bool HasKey(string key) { return S.ints.ContainsKey(key) || S.floats.ContainsKey(key) || S.strings.ContainsKey(key); }
-        public static void DeleteKey(string key) { Remove(key); Save(); }
-        public static void DeleteAll() { store = new Store(); loadedFrom = FilePath; Save(); }
-        static void Remove(string key) { S.ints.Remove(key); S.floats.Remove(key); S.strings.Remove(key); }
+        static void Remove(string key) { S.ints.Remove(key); S.strings.Remove(key); }
 
         public static void Save()
         {

@@ -33,7 +33,7 @@ namespace UnityEngine
         public Coroutine StartCoroutine(string methodName, object value)
         {
             var m = EngineLoop.Find(GetType(), methodName, value == null ? 0 : 1);
-            if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
+            if (m == null) { Debug.LogError("StartCoroutine: " + GetType().Name + " has no routine " + methodName); return null; }
             return EngineLoop.Start(this, (IEnumerator)m.Invoke(this, value == null ? null : new[] { value }), methodName);
         }
         public void StopCoroutine(IEnumerator routine) { EngineLoop.StopCoroutines(this, c => c.routine == routine); }
@@ -43,47 +43,38 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) { EngineLoop.invokes.Add(new EngineLoop.InvokeItem { b = this, name = methodName, at = Time.time + time, rate = -1 }); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineLoop.invokes.Add(new EngineLoop.InvokeItem { b = this, name = methodName, at = Time.time + time, rate = repeatRate }); }
-        public void CancelInvoke() { EngineLoop.invokes.RemoveAll(i => i.b == (object)this); }
         public void CancelInvoke(string methodName) { EngineLoop.invokes.RemoveAll(i => i.b == (object)this && i.name == methodName); }
     }
 
-    public class YieldInstruction { }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForEndOfFrame { }
+    public sealed class WaitForSeconds
     {
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    /// <summary>A yield that waits while keepWaiting is true (checked once a frame).</summary>
-    public abstract class CustomYieldInstruction : IEnumerator
+    /// <summary>
+    /// Waits unscaled time (1/30 s a frame whatever the timeScale): the coroutine runs it as a nested
+    /// routine that goes on while the time has not yet passed.
+    /// </summary>
+    public sealed class WaitForSecondsRealtime : IEnumerator
     {
-        public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public virtual void Reset() { }
-    }
-
-    /// <summary>Waits unscaled time (1/30 s a frame whatever the timeScale).</summary>
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
+        readonly float seconds;
         float end = -1;
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-        public override bool keepWaiting
+        public WaitForSecondsRealtime(float time) { seconds = time; }
+        object IEnumerator.Current { get { return null; } }
+        bool IEnumerator.MoveNext()
         {
-            get
-            {
-                if (end < 0) end = Time.realtimeSinceStartup + waitTime;
-                if (Time.realtimeSinceStartup < end - 1e-4f) return true;
-                end = -1;
-                return false;
-            }
+            if (end < 0) end = Time.realtimeSinceStartup + seconds;
+            if (Time.realtimeSinceStartup < end - 1e-4f) return true;
+            end = -1;
+            return false;
         }
+        void IEnumerator.Reset() { end = -1; }
     }
 
     /// <summary>A running coroutine; yield it to wait until it ends.</summary>
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
@@ -162,7 +153,6 @@ namespace UnityEngine
             Time.deltaTime = Time.FrameTime * Time.timeScale;
             Time.time += Time.deltaTime;
             Time.realtimeSinceStartup += Time.FrameTime;
-            Input.BeginFrame();
             Networking.UnityWebRequest.PublishAll();
             SceneManagement.SceneManager.ProcessPending();
 
@@ -192,7 +182,6 @@ namespace UnityEngine
 
             foreach (var d in destroys.ToArray())
                 if (d.Value <= Time.time + 1e-4f) { destroys.Remove(d); DestroyNow(d.Key); }
-            Input.EndFrame();
         }
 
         /// <summary>Destroys every object and clears scenes, coroutines, invokes, time and loaded assets.</summary>
@@ -205,7 +194,6 @@ namespace UnityEngine
             SceneManagement.SceneManager.Clear();
             Time.time = Time.realtimeSinceStartup = 0;
             Time.frameCount = 0; Time.timeScale = 1; Time.deltaTime = Time.FrameTime;
-            Input.Clear();
             Resources.ClearCache();
             PlayerPrefs.Forget();
         }
@@ -232,7 +220,7 @@ namespace UnityEngine
             if (routine == null) return null;
             if (!owner.go.activeInHierarchy)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+                Debug.LogError("StartCoroutine: " + owner.name + " is inactive, the routine does not run");
                 return null;
             }
             var c = new Coroutine { owner = owner, routine = routine, name = name };
@@ -438,7 +426,7 @@ namespace UnityEngine
                 result = nl;
                 return true;
             }
-            if (v is Delegate || v is Events.UnityEventBase || (t.Namespace ?? "").StartsWith("System") || !t.IsDefined(typeof(SerializableAttribute), false)) return false;
+            if (v is Delegate || (t.Namespace ?? "").StartsWith("System") || !t.IsDefined(typeof(SerializableAttribute), false)) return false;
             object n = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
             foreach (var f in Fields(t, typeof(object)))
                 if (TryCopy(f.GetValue(v), map, depth + 1, out var e)) f.SetValue(n, e);

@@ -10,22 +10,17 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         bool done;
         public bool isDone { get { return done; } }
-        public virtual float progress { get { return done ? 1f : 0f; } }
         internal void Complete() { done = true; }
     }
 }
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequestAsyncOperation : AsyncOperation
-    {
-        public UnityWebRequest webRequest { get; internal set; }
-        public override float progress { get { return webRequest.downloadProgress; } }
-    }
+    public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
     public class DownloadHandler : IDisposable
     {
@@ -39,7 +34,6 @@ namespace UnityEngine.Networking
     public class UploadHandler : IDisposable
     {
         internal byte[] payload;
-        public byte[] data { get { return payload; } }
         public void Dispose() { }
     }
     public sealed class UploadHandlerRaw : UploadHandler
@@ -73,13 +67,10 @@ namespace UnityEngine.Networking
 
         public bool isDone { get; private set; }
         public string error { get; private set; }
-        public long responseCode { get; private set; }
         public bool isNetworkError { get; private set; }
         public bool isHttpError { get; private set; }
         public float downloadProgress { get; private set; }
 
-        public UnityWebRequest() { }
-        public UnityWebRequest(string url) { this.url = url; }
         public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
         public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
         {
@@ -92,11 +83,11 @@ namespace UnityEngine.Networking
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             if (op != null) return op;
-            op = new UnityWebRequestAsyncOperation { webRequest = this };
+            op = new UnityWebRequestAsyncOperation();
             lock (running) running.Add(this);
             if (Application.internetReachability == NetworkReachability.NotReachable)
             {
-                bgError = "Cannot resolve destination host";
+                bgError = "no network";
                 bgDone = true;
             }
             else
@@ -139,12 +130,12 @@ namespace UnityEngine.Networking
                             }
                         }
                         bgBody = ms.ToArray();
-                        if (bgCode >= 400) bgError = "HTTP/1.1 " + bgCode + " " + resp.ReasonPhrase;
+                        if (bgCode >= 400) bgError = "server answered " + bgCode;
                     }
                 }
             }
-            catch (OperationCanceledException) { bgError = timeout > 0 && !aborted ? "Request timeout" : "Request aborted"; bgCode = 0; }
-            catch (Exception) { bgError = "Cannot connect to destination host"; bgCode = 0; }
+            catch (OperationCanceledException) { bgError = timeout > 0 && !aborted ? "no answer in " + timeout + " s" : "stopped by Abort"; bgCode = 0; }
+            catch (Exception e) { bgError = "no connection: " + e.Message; bgCode = 0; }
             bgDone = true;
             EngineLoop.wake.Set();
         }
@@ -168,7 +159,6 @@ namespace UnityEngine.Networking
             downloadProgress = bgDone ? 1f : bgLength > 0 ? Math.Min(1f, got / (float)bgLength) : 0f;
             if (!bgDone) return;
             lock (running) running.Remove(this);
-            responseCode = bgCode;
             error = bgError;
             isNetworkError = bgError != null && bgCode == 0;
             isHttpError = bgCode >= 400;

@@ -1,6 +1,5 @@
 // Stand-in for Unity's engine: Object, GameObject, Component, Transform, RectTransform and the script attributes.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -30,7 +29,6 @@ namespace UnityEngine
 
         /// <summary>Destroys a GameObject or Component at the end of the frame (or after t seconds).</summary>
         public static void Destroy(Object obj, float t = 0f) { EngineLoop.ScheduleDestroy(obj, t); }
-        public static void DestroyImmediate(Object obj) { EngineLoop.DestroyNow(obj); }
         [Obsolete("use Destroy")]
         public static void DestroyObject(Object obj, float t = 0f) { Destroy(obj, t); }
 
@@ -53,30 +51,21 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, false); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent, false); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Clone(original, parent, worldPositionStays); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return Instantiate(original, position, rotation, null); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            T o = (T)Clone(original, parent, false);
-            Transform t = (o as GameObject)?.transform ?? (o as Component)?.transform;
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return o;
-        }
-        public static Object Instantiate(Object original) { return Clone(original, null, false); }
-        public static Object Instantiate(Object original, Transform parent) { return Clone(original, parent, false); }
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Clone(original, parent, instantiateInWorldSpace); }
+        public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null); }
+        /// <summary>The copy keeps its local position, rotation and scale under parent.</summary>
+        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent); }
+        public static Object Instantiate(Object original) { return Clone(original, null); }
+        public static Object Instantiate(Object original, Transform parent) { return Clone(original, parent); }
 
-        static Object Clone(Object original, Transform parent, bool worldStays)
+        static Object Clone(Object original, Transform parent)
         {
-            if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
+            if (IsNull(original)) throw new ArgumentException("Instantiate: nothing to copy (null or destroyed)");
             GameObject src = original as GameObject ?? (original as Component)?.gameObject;
             if (src == null) return (Object)original.MemberwiseClone();
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             GameObject root = Cloner.CloneTree(src, map);
             root.name = src.name + "(Clone)";
-            if (parent != null) root.transform.SetParent(parent, worldStays);
+            if (parent != null) root.transform.SetParent(parent, false);
             Cloner.Activate(root);
             return original is GameObject ? root : (Object)map[original];
         }
@@ -107,7 +96,6 @@ namespace UnityEngine
             if (!template) EngineLoop.objects.Add(this);
         }
 
-        public GameObject gameObject { get { return this; } }
         public Transform transform { get { return _transform; } }
 
         public bool activeSelf { get { return selfActive; } }
@@ -115,8 +103,6 @@ namespace UnityEngine
         {
             get { return selfActive && !template && (_transform._parent == null || _transform._parent.go.activeInHierarchy); }
         }
-        [Obsolete("use activeSelf / SetActive")]
-        public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
         public void SetActive(bool value)
         {
@@ -140,8 +126,7 @@ namespace UnityEngine
             if (type == typeof(Transform)) return _transform;
             if (type == typeof(RectTransform)) return ToRect();
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (req != null && GetComponent(req) == null) AddInternal(req);
+                if (GetComponent(rc.needs) == null) AddInternal(rc.needs);
             var c = (Component)Activator.CreateInstance(type, true);
             c.go = this;
             components.Add(c);
@@ -222,7 +207,7 @@ namespace UnityEngine
     }
 
     /// <summary>Position, rotation and scale of an object, and its place in the hierarchy.</summary>
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform _parent;
         internal List<Transform> children = new List<Transform>();
@@ -250,8 +235,6 @@ namespace UnityEngine
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 lossyScale { get { return _parent == null ? ls : Vector3.Scale(_parent.lossyScale, ls); } }
         public Vector3 forward { get { return rotation * Vector3.forward; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -309,8 +292,6 @@ namespace UnityEngine
             }
             return t;
         }
-
-        public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
     }
 
     /// <summary>A Transform with a 2D size; anchoredPosition is the local x,y (anchors together at the centre).</summary>
@@ -319,19 +300,15 @@ namespace UnityEngine
         internal Vector2 size = new Vector2(100, 100);
         public Vector2 sizeDelta { get { return size; } set { size = value; } }
         public Vector2 anchoredPosition { get { return new Vector2(lp.x, lp.y); } set { lp = new Vector3(value.x, value.y, lp.z); } }
-        /// <summary>Centred on the pivot (0.5, 0.5).</summary>
-        public Rect rect { get { return new Rect(-size.x / 2, -size.y / 2, size.x, size.y); } }
     }
 
+    /// <summary>AddComponent of the marked type first adds the needed one when the object lacks it.</summary>
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
-        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
+        internal readonly Type needs;
+        public RequireComponent(Type needs) { this.needs = needs; }
     }
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
 }

@@ -1,16 +1,12 @@
 // Stand-in for Unity's engine: plain rendering and animation parts (Camera with its projection maths, Animator, ParticleSystem, Material, Shader, renderers, RenderTexture, Font); they keep their values and draw nothing.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
     public sealed class Camera : Behaviour
     {
         float? fixedAspect;
-
-        /// <summary>The first active, enabled camera that draws to the screen (tags are not kept).</summary>
-        public static Camera main { get { return Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.targetTexture == null); } }
 
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
@@ -37,15 +33,6 @@ namespace UnityEngine
             var l = new Vector3((position.x - 0.5f) * 2 * hw, (position.y - 0.5f) * 2 * hh, position.z);
             return transform.position + transform.rotation * l;
         }
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            Vector3 v = WorldToViewportPoint(position);
-            return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
-        }
-        public Vector3 ScreenToWorldPoint(Vector3 position)
-        {
-            return ViewportToWorldPoint(new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z));
-        }
         /// <summary>A ray from the near plane through the viewport point.</summary>
         public Ray ViewportPointToRay(Vector3 position)
         {
@@ -62,33 +49,27 @@ namespace UnityEngine
         public bool IsName(string name) { return state.Length > 0 && (name == state || name.EndsWith("." + state)); }
     }
 
-    /// <summary>Keeps parameters, layer weights and the current state per layer (last played, or the state named by a bool set true).</summary>
+    /// <summary>Keeps the current state per layer (last played, or the state named by a bool set true); nothing reads weights back.</summary>
     public class Animator : Behaviour
     {
-        Dictionary<string, bool> bools = new Dictionary<string, bool>();
         HashSet<string> triggers = new HashSet<string>();
         Dictionary<int, string> states = new Dictionary<int, string>();
-        Dictionary<int, float> weights = new Dictionary<int, float>();
 
         /// <summary>Settable from a prefab field (default 1).</summary>
         public int layerCount { get; private set; } = 1;
 
         public void SetBool(string name, bool value)
         {
-            bools[name] = value;
             for (int l = 0; l < layerCount; l++)
                 if (value) states[l] = name;
                 else if (states.TryGetValue(l, out var s) && s == name) states.Remove(l);
         }
-        public bool GetBool(string name) { return bools.TryGetValue(name, out var v) && v; }
         public void SetTrigger(string name) { triggers.Add(name); }
 
         public void Play(string stateName) { Play(stateName, -1, 0f); }
-        public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
         public void Play(string stateName, int layer, float normalizedTime) { states[layer < 0 ? 0 : layer] = stateName; }
 
-        public void SetLayerWeight(int layerIndex, float weight) { weights[layerIndex] = weight; }
-        public float GetLayerWeight(int layerIndex) { return weights.TryGetValue(layerIndex, out var w) ? w : layerIndex == 0 ? 1f : 0f; }
+        public void SetLayerWeight(int layerIndex, float weight) { }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(states.TryGetValue(layerIndex, out var s) ? s : ""); }
     }
 
@@ -124,26 +105,18 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Keeps its properties by name.</summary>
+    /// <summary>Keeps its texture properties by name; float properties are taken and not kept (nothing reads them back).</summary>
     public class Material : Object
     {
-        Dictionary<string, float> floats = new Dictionary<string, float>();
         Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
 
         public Material(Shader shader) { this.shader = shader; name = shader?.name ?? ""; }
-        public Material(Material source)
-        {
-            shader = source.shader; name = source.name; renderQueue = source.renderQueue;
-            floats = new Dictionary<string, float>(source.floats);
-            textures = new Dictionary<string, Texture>(source.textures);
-        }
 
         public Shader shader { get; set; }
         public int renderQueue { get; set; } = 3000;
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
-        public void SetFloat(string name, float value) { floats[name] = value; }
-        public float GetFloat(string name) { return floats.TryGetValue(name, out var v) ? v : 0f; }
+        public void SetFloat(string name, float value) { }
         public void SetTexture(string name, Texture value) { textures[name] = value; }
         public Texture GetTexture(string name) { return textures.TryGetValue(name, out var t) ? t : null; }
     }
@@ -157,7 +130,6 @@ namespace UnityEngine
             get { return instance ?? (instance = new Material(Shader.Find("Sprites/Default"))); }
             set { instance = value; }
         }
-        public bool enabled { get; set; } = true;
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
     }
 
@@ -178,7 +150,7 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer { }
 
-    public enum RenderTextureFormat { ARGB32 = 0, Default = 7 }
+    public enum RenderTextureFormat { ARGB32, Default }
 
     public class RenderTexture : Texture
     {

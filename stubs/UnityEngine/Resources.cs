@@ -17,8 +17,6 @@ namespace UnityEngine
         byte[] data;
         internal TextAsset(byte[] bytes) { data = bytes; }
         public string text { get { return Encoding.UTF8.GetString(data).TrimStart('\uFEFF'); } }
-        public byte[] bytes { get { return data; } }
-        public override string ToString() { return text; }
     }
 
     public class Texture : Object
@@ -28,15 +26,11 @@ namespace UnityEngine
         public virtual int height { get { return h; } set { h = value; } }
     }
 
-    public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-
     /// <summary>A placeholder picture: only its size is real; EncodeToPNG gives a blank PNG of that size.</summary>
     public class Texture2D : Texture
     {
         public Texture2D(int width, int height) { w = width; h = height; }
-        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height) { }
         public void ReadPixels(Rect source, int destX, int destY) { }
-        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
         public void Apply() { }
         public byte[] EncodeToPNG() { return Png.Blank(Math.Max(1, w), Math.Max(1, h)); }
     }
@@ -190,13 +184,13 @@ namespace UnityEngine
 
         public static AssetBundle LoadFromFile(string path)
         {
-            if (!File.Exists(path)) { Debug.LogError("Unable to open archive file: " + path); return null; }
+            if (!File.Exists(path)) { Debug.LogError("AssetBundle: no file " + path); return null; }
             return LoadFromMemory(File.ReadAllBytes(path));
         }
         public static AssetBundle LoadFromMemory(byte[] binary)
         {
             try { return new AssetBundle(binary); }
-            catch (InvalidDataException) { Debug.LogError("Failed to decompress data for the AssetBundle 'Memory'."); return null; }
+            catch (InvalidDataException) { Debug.LogError("AssetBundle: the bytes are not a zip"); return null; }
         }
 
         public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
