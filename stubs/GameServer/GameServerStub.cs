@@ -54,8 +54,6 @@ namespace GameServer
             }) { IsBackground = true }.Start();
         }
 
-        public void Stop() { listener.Close(); }
-
         void Handle(HttpListenerContext ctx)
         {
             HttpListenerRequest req = ctx.Request;
@@ -69,7 +67,7 @@ namespace GameServer
                 {
                     body = Encoding.UTF8.GetBytes(GetConf());
                 }
-                else if (req.HttpMethod == "GET" && path.StartsWith("/bundle/") && int.TryParse(path.Substring(8), out int id) && id > 0)
+                else if (req.HttpMethod == "GET" && path.StartsWith("/bundle/") && int.TryParse(path.Substring(8), out int id) && BundleIds().Contains(id))
                 {
                     if (Environment.GetEnvironmentVariable("GAMESERVER_FAIL_BUNDLES") == "1") status = 500;
                     else body = Zip(Path.Combine(BundlesDir, id.ToString()));
@@ -99,18 +97,19 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The config that WebApi.Post parses: stages.main lists every bundle below 10000, ui.main 10001 and 10003.
+        /// The config that WebApi.Post parses: stages.main lists every bundle folder below 10000 (levels),
+        /// ui.main every one from 10000 up (UI bundles).
         /// </summary>
         string GetConf()
         {
-            var ids = Folders(BundlesDir).Where(n => int.TryParse(n, out _)).Select(int.Parse).Where(i => i < 10000).OrderBy(i => i);
+            var ids = BundleIds().Where(i => i < 10000);
             var conf = new Dictionary<string, object>
             {
                 ["cversion"] = 1,
                 ["general"] = new { download_stage_count = 3, min_stage_reserve = 3 },
                 ["version"] = new { type = int.Parse(Env("GAMESERVER_VERSION_TYPE", "0")), forced = 0, url = ServerUrl + "/app" },
                 ["stages"] = new { main = ids.Select(Entry).ToArray() },
-                ["ui"] = new { main = new[] { Entry(10001), Entry(10003) } },
+                ["ui"] = new { main = BundleIds().Where(i => i >= 10000).Select(Entry).ToArray() },
             };
             return JsonSerializer.Serialize(new { rt = 0, cversion = 1, conf });
         }
@@ -130,6 +129,12 @@ namespace GameServer
         {
             string v = Environment.GetEnvironmentVariable(name);
             return string.IsNullOrEmpty(v) ? fallback : v;
+        }
+
+        /// <summary>The bundle ids served: the Bundles/ folders named by a positive number, in order.</summary>
+        static int[] BundleIds()
+        {
+            return Folders(BundlesDir).Select(n => int.TryParse(n, out int id) ? id : 0).Where(id => id > 0).OrderBy(id => id).ToArray();
         }
 
         static IEnumerable<string> Folders(string dir)
