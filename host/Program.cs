@@ -1,6 +1,6 @@
 // The start: does what Unity does for this game (data paths, scene builders, first scene, frames in
-// real time) and reads commands: click PATH, wait SECONDS, show, quit. A path names each object from
-// a root; a name repeated among its siblings carries its sibling index (Item(Clone)#1).
+// real time) and reads commands: click PATH, key NAME, wait SECONDS, show, quit. A path names each
+// object from a root; a name repeated among its siblings carries its sibling index (Item(Clone)#1).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -60,6 +60,15 @@ public static class Host
                     EngineLoop.Step();
                     Thread.Sleep(33);
                 }
+                return Screen();
+            case "key":
+                KeyCode key;
+                if (!Enum.TryParse(parts.Length > 1 ? parts[1] : string.Empty, out key))
+                {
+                    return "no key named " + line.Substring(3).Trim() + "\n";
+                }
+                Input.Release(key);
+                EngineLoop.Step();
                 return Screen();
             case "show":
                 return Screen();

@@ -44,10 +44,16 @@ namespace UnityEngine
 
     public enum KeyCode { Escape }
 
-    /// <summary>No keyboard: the host and the tests send clicks only, so no key is ever released.</summary>
+    /// <summary>Keys the host lets go of: a released key reads as up during the next frame only.</summary>
     public static class Input
     {
-        public static bool GetKeyUp(KeyCode key) { return false; }
+        static KeyCode? released;
+        static int upFrame;
+
+        /// <summary>Lets go of a key: GetKeyUp answers true for it during the next frame.</summary>
+        public static void Release(KeyCode key) { released = key; upFrame = Time.frameCount + 1; }
+
+        public static bool GetKeyUp(KeyCode key) { return released == key && Time.frameCount == upFrame; }
     }
 
     public static class Debug

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using MiniFramework;
 using UnityEngine;
 using Xunit;
@@ -68,6 +69,17 @@ public class HomeTests
         Assert.False(World.Active("UIRoot/HomeView/NoAds"));
         Assert.False(World.Active("UIRoot/HomeView/SettingCon/Up/Restore"));
         Assert.True(UserData.Single.isNoADS);
+    }
+
+    [Fact]
+    public void TheBackKeyAtHomeGoesToTheNativeBridgeInItsFrameOnly()
+    {
+        World.StartToHome();
+        Host.Run("key Escape");
+        Assert.Single(Regex.Matches(World.Log.ToString(), "native: action 16"));
+        World.Wait(0.2f);
+        Assert.Single(Regex.Matches(World.Log.ToString(), "native: action 16"));
+        Assert.NotNull(UIManager.GetWindow<HomeView>());
     }
 
     [Fact]
