@@ -61,22 +61,30 @@ public class BranchTipView : BaseView
         ok = transform.Find("btns/sure");
         cancel = transform.Find("btns/cancel");
 
-        // Handlers are registered again on every MyInit, so an instance that is reused many times
-        // may hold several handlers per button.
-        ok.RegistEvent<EventHandle.Click>((g) =>
-        {
-            // OK does not close the dialog, so onOk decides what happens next. Both callbacks
-            // default to null, so a caller that leaves them out gets an exception when the button
-            // is pressed.
-            onOk();
-        });
-
         cancel.gameObject.SetActive(true);
-        cancel.RegistEvent<EventHandle.Click>((g) =>
+        // Handlers are registered on the first MyInit only; they call the callbacks of the latest
+        // Create.
+        if (ok.GetComponent<EventHandle.Click>() == null)
         {
-            onCancle();
-            Close();
-        });
+            ok.RegistEvent<EventHandle.Click>((g) =>
+            {
+                // OK does not close the dialog, so onOk decides what happens next; either callback
+                // may be left out.
+                if (onOk != null)
+                {
+                    onOk();
+                }
+            });
+
+            cancel.RegistEvent<EventHandle.Click>((g) =>
+            {
+                if (onCancle != null)
+                {
+                    onCancle();
+                }
+                Close();
+            });
+        }
 
 
         // Picks the story range that contains levelId. If no range matches, item is left at the

@@ -26,6 +26,8 @@ public class DecorationChange : MonoBehaviour
     public float SourceHight;
 
     private Coroutine coroutine;
+    /// <summary>The material of the running dissolve.</summary>
+    private Material dissolving;
 
     Dictionary<string, SpriteRenderer> DecorationRendererDic = new Dictionary<string, SpriteRenderer>();
 
@@ -114,11 +116,12 @@ public class DecorationChange : MonoBehaviour
                 {
                     if (coroutine != null)
                     {
-                        // Stopping an earlier dissolve leaves its material partway; that item is
-                        // not finished.
+                        // An earlier dissolve that is stopped is shown finished.
                         StopCoroutine(coroutine);
+                        dissolving.SetFloat("_Value", 1);
                     }
 
+                    dissolving = renderer.material;
                     renderer.material.SetFloat("_Value", 0);
                     Sprite source = Resources.Load<Sprite>(oldDic[renderer.name]);
                     renderer.material.SetTexture("_SourceTex", source.texture);

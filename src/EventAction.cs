@@ -34,6 +34,7 @@ public class EventAction : MonoBehaviour
 
     public void MyReset()
     {
+        StopAllCoroutines();
         imgIndex = 0;
         ImgHandle();
         trsIndex = 0;
@@ -46,14 +47,15 @@ public class EventAction : MonoBehaviour
     private int trsMarkIndex;
     public void Mark()
     {
-        // Indices already point past the item shown, so subtracting 1 marks the current one. At
-        // the start of a list this gives -1, which then reaches the list indexer.
-        imgMarkIndex = imgIndex - 1;
-        trsMarkIndex = trsIndex - 1;
+        // Indices already point past the item shown, so subtracting 1 marks the current one; a
+        // looping list wrapped to 0 is showing its last item.
+        imgMarkIndex = (isImgLoop && imgIndex == 0 && imgList != null ? imgList.Count : imgIndex) - 1;
+        trsMarkIndex = (isTrsLoop && trsIndex == 0 && trsList != null ? trsList.Count : trsIndex) - 1;
     }
 
     public void ResetToMark()
     {
+        StopAllCoroutines();
         imgIndex = imgMarkIndex;
         trsIndex = trsMarkIndex;
         mosaicVal = 0;

@@ -72,8 +72,11 @@ public class GoldView : MonoBehaviour
 
     private void ShowEffect(RectTransform sources, int gold, UserData.CoinChange type)
     {
-        // sources must not be null here even though AddGold allows it, because sizeDelta is read
-        // immediately.
+        // Without a source the coins fly from the counter itself.
+        if (sources == null)
+        {
+            sources = goldTrs;
+        }
         StartCoroutine(GoldFly(sources.sizeDelta, sources.position, gold, type));
     }
 

@@ -54,8 +54,6 @@ public class LevelView : BaseView
 			llg.template.sizeDelta = new Vector2 (v.x * rat, v.y * rat);
 		}
 
-		MsgHandle.Instance.Dispatcher (Define.Msg.GUIDE_SHOW, false);
-
 		llg.onCreateCellCall = OnCreate;
 		llg.onRefreshCellCall = Refresh;
 	}
@@ -81,7 +79,7 @@ public class LevelView : BaseView
         UIManager.GetWindow<HomeView>().OnPlayAni(false);
 		MsgHandle.Instance.Dispatcher(Define.Msg.HOME_CROSS, 1, false);
 		MsgHandle.Instance.Dispatcher(Define.Msg.SHOW_OR_SHIDE_GOLD, false);
-
+		MsgHandle.Instance.Dispatcher (Define.Msg.GUIDE_SHOW, false);
 	}
 
 	private void OnCreate(int id, Transform trs, int index)

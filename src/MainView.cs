@@ -77,6 +77,7 @@ public class MainView : BaseView
 
         lp.trs.gameObject.SetActive(true);
         actions.gameObject.SetActive(false);
+        skipBtn.gameObject.SetActive(true);
 
         lp.Reset();
         Role.isGameing = true;

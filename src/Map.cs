@@ -331,7 +331,7 @@ public class Map : MonoBehaviour
         // 3, only 1017 to 1023 stay loaded. Main levels below 1006 are never freed here.
         int curr = currLevel;
         int reserver = WebApi.GetMinStageReserver();
-        for (int i = 1006; i < UserData.Single.maxLevelCnt + 1000; i++)
+        for (int i = 1006; i <= UserData.Single.maxLevelCnt + 1000; i++)
         {
             if (i < curr - reserver || i > curr + reserver)
             {
@@ -380,9 +380,9 @@ public class Map : MonoBehaviour
             }
         }
 
-        // The exclusive upper bound means the last candidate is never picked, and an empty list
-        // throws.
-        return normals[UnityEngine.Random.Range(0, normals.Count - 1)].key;
+        // The int upper bound is exclusive, so every candidate can be picked; with two or more
+        // lose-story levels in the table the list is never empty.
+        return normals[UnityEngine.Random.Range(0, normals.Count)].key;
     }
 
     /// <summary>
@@ -414,9 +414,8 @@ public class Map : MonoBehaviour
 
             rands.Add(tempLevel);
         }
-        // Range(0, 9) with int bounds picks from indices 0 to 8, so the tenth candidate is never
-        // chosen.
-        return rands[UnityEngine.Random.Range(0, 9)];
+        // The int upper bound is exclusive, so each of the ten candidates can be chosen.
+        return rands[UnityEngine.Random.Range(0, rands.Count)];
     }
     
     

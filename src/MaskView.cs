@@ -46,8 +46,8 @@ public class MaskView : MonoBehaviour
         while (time >= 0)
         {
             time -= Time.deltaTime;
-            // Fade-out lasts 0.3 s but divides by 0.5, so it starts at alpha 0.6, not 1.
-            img.color = new Color(1, 1, 1, time / 0.5f);
+            // Fade-out goes from alpha 1 to 0 over 0.3 s.
+            img.color = new Color(1, 1, 1, time / 0.3f);
             yield return null;
         }
         Destroy(gameObject);

@@ -181,10 +181,10 @@ public class ResManager : MonoBehaviour
         }
 
         #region 版本过低判断
-        int version = 0;
-        int min_version = 0;
-        int.TryParse(Application.version.Replace(".", string.Empty), out version);
-        int.TryParse(item.config.min_app_version.Replace(".", string.Empty), out min_version);
+        Version version;
+        Version min_version;
+        Version.TryParse(Application.version, out version);
+        Version.TryParse(item.config.min_app_version, out min_version);
         if (version < min_version)
         {
             foreach (var m in item.FailedCall)
@@ -279,7 +279,6 @@ public class ResManager : MonoBehaviour
             {
                 LoadingCall(0);
             }
-            return;
         }
         else
         {
@@ -363,6 +362,10 @@ public class ResManager : MonoBehaviour
                 if (item.IsDestroy)
                 {
                     one.Unload(false);
+                }
+                else
+                {
+                    Inst.loadResList[item.name] = one;
                 }
             }
             Debug.Log("LoadRes...........................读取本地资源成功:" + item.name);
@@ -459,6 +462,10 @@ public class ResManager : MonoBehaviour
                     {
                         one.Unload(false);
                     }
+                    else
+                    {
+                        loadResList[item.name] = one;
+                    }
                 }
                 Debug.Log("LoadRes...........................返回数据成功！！");
                 LoadNextRes();
@@ -551,10 +558,10 @@ public class ResManager : MonoBehaviour
         }
 
         #region 版本过低判断
-        int version = 0;
-        int min_version = 0;
-        int.TryParse(Application.version.Replace(".", string.Empty), out version);
-        int.TryParse(config.min_app_version.Replace(".", string.Empty), out min_version);
+        Version version;
+        Version min_version;
+        Version.TryParse(Application.version, out version);
+        Version.TryParse(config.min_app_version, out min_version);
         if (version < min_version)
         {
             if (FailedCall != null)

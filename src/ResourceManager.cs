@@ -60,7 +60,7 @@ public class ResourceManager
 
 		if (assPath.TryGetValue ("UI/Prefab/"+path+suffix, out value)) {
 			ResManager.LoadRes(value, false, ResManager.LoadResType.Other, ResManager.BranchCode.None,(int id, AssetBundle ab) => {
-				success( ab.LoadAsset(path)as T);
+				success( ab.LoadAsset(path, typeof(T))as T);
 			},null, (ResManager.FailedType t) =>
 			{
 				// Each failure type shows its own message text.

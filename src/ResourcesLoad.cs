@@ -70,6 +70,7 @@ public class ResourcesLoad : MonoBehaviour
             }
 
             isVersionCheckOk = true;
+            LoadNextRes();
         }));
     }
 
@@ -95,14 +96,14 @@ public class ResourcesLoad : MonoBehaviour
 
         if (succCall == null)
         {
-            Ins.LoadResAsy(path, null,true, proCall, failCall);
+            Ins.LoadResAsy(path, null,checkMd5, proCall, failCall);
         }
         else
         {
             Ins.LoadResAsy(path, (Object r) =>
             {
                 succCall(r == null ? null :r as T);
-            }, true,proCall, failCall);
+            }, checkMd5,proCall, failCall);
         }
     }
 
@@ -162,7 +163,7 @@ public class ResourcesLoad : MonoBehaviour
                             if (loadedAssetBundle.TryGetValue(relativePath, out ab))
                             {
                                 ab.Unload(true);
-                                loadedAssetBundle[relativePath] = null;
+                                loadedAssetBundle.Remove(relativePath);
                             }
                         }
 
@@ -222,6 +223,7 @@ public class ResourcesLoad : MonoBehaviour
             Debug.Log("=============load error==============" + uwr.error);
             isLoadine = false;
             uwr.Dispose();
+            LoadNextRes();
             yield break;
         }
 

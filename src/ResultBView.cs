@@ -53,6 +53,8 @@ public class ResultBView : ResultBaseView
     private bool isClickHome = false;
     private float time = 0;
     private bool isClickDouble = false;
+    /// <summary>The double reward was paid for this win.</summary>
+    private bool isDoubled = false;
     private bool isClickReset = false;
 
     private void Awake()
@@ -245,6 +247,7 @@ public class ResultBView : ResultBaseView
         // cleared on every Init.
         isClick = false;
         isClickDouble = false;
+        isDoubled = false;
         isClickHome = false;
         isClickReset = false;
         //设置金币值
@@ -467,6 +470,7 @@ public class ResultBView : ResultBaseView
     {
         if (isClickHome)
             return;
+        isClickHome = true;
         AdsManager.ShowInterstitialAds(AdsManager.EInserType.SuccessHome);
         API.LoadSceneAnysc(API.Scene.DRESSSCENE, API.LoadDress);
     }
@@ -489,7 +493,7 @@ public class ResultBView : ResultBaseView
     //看动画领取双倍奖励
     private void OnDouble(GameObject go)
     {
-        if (isClickDouble)
+        if (isClickDouble || isDoubled)
         {
             MessageBox.Create(Common.GetString("10000"));
             return;
@@ -505,6 +509,7 @@ public class ResultBView : ResultBaseView
                 //加金币
                 GoldView.AddGold(pass_Level_Gold * (Define.Vedio_Double - 1), transform.Find("btns/Double/Gold").GetComponent<RectTransform>(),UserData.CoinChange.CoinDouble);
                 // Greying the button marks the double as already claimed.
+                isDoubled = true;
                 Utils.SetUIGrey(transform.Find("btns/Double"), true, true);
                 DeltaDNAEventHelper.TrackRewardedVideoEvent(API.DdnaLevelId, AdsManager.ERewardVideoType.LevelWin.ToString(), UserData.RewardType.Coins.ToString(), pass_Level_Gold * (Define.Vedio_Double - 1));
             }

@@ -48,6 +48,8 @@ public class ResultCView : ResultBaseView
     /// </summary>
     private float time;
     private bool isClickDouble;
+    /// <summary>The double reward was paid for this win.</summary>
+    private bool isDoubled;
     private bool isClickReset;
     /// <summary>
     /// Pass reward; Init sets it to 100 on the branch map and 50 otherwise before it is awarded or
@@ -282,6 +284,7 @@ public class ResultCView : ResultBaseView
         }
         isClick = false;
         isClickDouble = false;
+        isDoubled = false;
         isClickHome = false;
         isClickReset = false;
 
@@ -536,6 +539,7 @@ public class ResultCView : ResultBaseView
     {
         if (isClickHome)
             return;
+        isClickHome = true;
         AdsManager.ShowInterstitialAds(AdsManager.EInserType.SuccessHome);//主界面
         API.LoadSceneAnysc(API.Scene.DRESSSCENE, API.LoadDress);
     }
@@ -562,7 +566,7 @@ public class ResultCView : ResultBaseView
     private void OnDouble(GameObject go)
     {
         // A second tap inside the lockout window only shows a message.
-        if (isClickDouble)
+        if (isClickDouble || isDoubled)
         {
             MessageBox.Create(Common.GetString("10000"));
             return;
@@ -577,8 +581,8 @@ public class ResultCView : ResultBaseView
             if (isSuccess)
             {
                 GoldView.AddGold(pass_Level_Gold * (Define.Vedio_Double - 1), transform.Find("btns/Double/Gold").GetComponent<RectTransform>(), UserData.CoinChange.CoinDouble);
-                // Greyed out after success; isClickDouble stays true, so only the Update timer
-                // releases it.
+                // Greyed out after success; isDoubled keeps it from paying again.
+                isDoubled = true;
                 Utils.SetUIGrey(transform.Find("btns/Double"), true);
 
                 DeltaDNAEventHelper.TrackRewardedVideoEvent(API.DdnaLevelId, AdsManager.ERewardVideoType.LevelWin.ToString(), UserData.RewardType.Coins.ToString(), pass_Level_Gold * (Define.Vedio_Double - 1));

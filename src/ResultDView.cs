@@ -40,6 +40,8 @@ public partial class ResultDView : ResultBaseView
     private bool isClickHome = false;
     private float time;
     private bool isClickDouble = false;
+    /// <summary>The double reward was paid for this win.</summary>
+    private bool isDoubled = false;
     private bool isClickReset = false;
 
     private void Awake()
@@ -261,6 +263,7 @@ public partial class ResultDView : ResultBaseView
         // false) and reused.
         isClick = false;
         isClickDouble = false;
+        isDoubled = false;
         isClickHome = false;
         isClickReset = false;
 
@@ -525,6 +528,7 @@ public partial class ResultDView : ResultBaseView
     private void OnHome(GameObject go)
     {
         if (isClickHome) return;
+        isClickHome = true;
 
         AdsManager.ShowInterstitialAds(AdsManager.EInserType.SuccessHome);
         API.LoadSceneAnysc(API.Scene.DRESSSCENE, API.LoadDress);
@@ -555,7 +559,7 @@ public partial class ResultDView : ResultBaseView
     private void OnDouble(GameObject go)
     {
         // While a tap is pending, a further tap shows a message instead of requesting a second ad.
-        if (isClickDouble)
+        if (isClickDouble || isDoubled)
         {
             MessageBox.Create(Common.GetString("10000"));
             return;
@@ -571,6 +575,7 @@ public partial class ResultDView : ResultBaseView
                 // Only the extra part is added here, since the base amount was credited in Init.
                 GoldView.AddGold(pass_Level_Gold * (Define.Vedio_Double - 1), transform.Find("btns/Double/Gold").GetComponent<RectTransform>(), UserData.CoinChange.CoinDouble);
                 Utils.SetUIGrey(transform.Find("btns/Double"), true);
+                isDoubled = true;
                 DeltaDNAEventHelper.TrackRewardedVideoEvent(API.DdnaLevelId, AdsManager.ERewardVideoType.LevelWin.ToString(), UserData.RewardType.Coins.ToString(), pass_Level_Gold * (Define.Vedio_Double - 1));
             }
             else

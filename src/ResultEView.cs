@@ -163,6 +163,7 @@ public class ResultEView: ResultBaseView
 
         isClick = false;
         isClickDouble = false;
+        isDoubled = false;
         isClickHome = false;
         isClickReset = false;
         // The base coins are granted as soon as the screen opens. The double button later adds
@@ -254,6 +255,8 @@ public class ResultEView: ResultBaseView
 
     bool isClickReset;
     bool isClickDouble;
+    /// <summary>The double reward was paid for this win.</summary>
+    bool isDoubled;
     /// <summary>
     /// Ignored while a double-reward ad is pending. isClick blocks repeat taps and is cleared only
     /// on the room-load path.
@@ -338,9 +341,8 @@ public class ResultEView: ResultBaseView
             }
             else
             {
-                // currLevel has already been advanced in Init, so currLevel - 1 is the level just
-                // won.
-                var li = Conf.levelItems.Tem(UserData.Single.currLevel - 1);
+                // Init has already moved currLevel on, so the level just won is the room shown.
+                var li = Conf.levelItems.Tem(Map.currRoomId);
                 if (li.storyType == 1 && UserData.Single.IsFirstPass(Map.currRoomId))
                 {
                     UIManager.CloseWindow<ResultEView>();
@@ -375,6 +377,7 @@ public class ResultEView: ResultBaseView
     {
         if (isClickHome)
             return;
+        isClickHome = true;
         AdsManager.ShowInterstitialAds(AdsManager.EInserType.SuccessHome);
         API.LoadSceneAnysc(API.Scene.DRESSSCENE, API.LoadDress);
     }
@@ -402,7 +405,7 @@ public class ResultEView: ResultBaseView
 
     void OnDouble(GameObject go)
     {
-        if (isClickDouble)
+        if (isClickDouble || isDoubled)
         {
             MessageBox.Create(Common.GetString("10000"));
             return;
@@ -417,10 +420,11 @@ public class ResultEView: ResultBaseView
              if (isSuccess)
              {
                  // Adds pass_Level_Gold * (multiplier - 1). For example, 50 coins at x2 adds 50
-                 // more, for 100 in total. The button is greyed out, but isClickDouble stays true,
-                 // so a second success is only blocked by the lock.
+                 // more, for 100 in total. The button is greyed out and isDoubled keeps it from
+                 // paying again.
                  GoldView.AddGold(pass_Level_Gold * (Define.Vedio_Double - 1), transform.Find("btns/Double/Gold").GetComponent<RectTransform>(), UserData.CoinChange.CoinDouble);
                  Utils.SetUIGrey(transform.Find("btns/Double"), true);
+                 isDoubled = true;
                  DeltaDNAEventHelper.TrackRewardedVideoEvent( API.DdnaLevelId, AdsManager.ERewardVideoType.LevelWin.ToString(), UserData.RewardType.Coins.ToString(), pass_Level_Gold * (Define.Vedio_Double - 1));
              }
              else

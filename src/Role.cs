@@ -2,6 +2,7 @@ using MiniFramework;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -197,16 +198,16 @@ public class Role : MonoBehaviour
         moveDelay = action.mde;
         if (action.s != string.Empty)
         {
-            // Speed is written as "x" or "x:y", e.g. "2:-1" gives (2, -1); float.Parse follows the
-            // current culture.
+            // Speed is written as "x" or "x:y", e.g. "2:-1" gives (2, -1), with a dot for decimals
+            // whatever the device's culture.
             string[] ss = action.s.Split(':');
             if (ss.Length > 1)
             {
-                speed = new Vector2(float.Parse(ss[0]), float.Parse(ss[1]));
+                speed = new Vector2(float.Parse(ss[0], CultureInfo.InvariantCulture), float.Parse(ss[1], CultureInfo.InvariantCulture));
             }
             else
             {
-                speed = new Vector2(float.Parse(ss[0]), 0f);
+                speed = new Vector2(float.Parse(ss[0], CultureInfo.InvariantCulture), 0f);
             }
         }
         else
@@ -221,11 +222,11 @@ public class Role : MonoBehaviour
             // A single camera value scales only horizontal movement.
             if (ss.Length == 1)
             {
-                cameraMoveScale = Vector2.right * float.Parse(ss[0]);
+                cameraMoveScale = Vector2.right * float.Parse(ss[0], CultureInfo.InvariantCulture);
             }
             else
             {
-                cameraMoveScale = new Vector2(float.Parse(ss[0]),float.Parse(ss[1]));
+                cameraMoveScale = new Vector2(float.Parse(ss[0], CultureInfo.InvariantCulture),float.Parse(ss[1], CultureInfo.InvariantCulture));
             }
         }
         else
@@ -291,7 +292,7 @@ public class Role : MonoBehaviour
         {
             if (ss.Length > 1)
             {
-                StartCoroutine(DelayPlayAudio(name, float.Parse(ss[1]), audio.IsLoop));
+                StartCoroutine(DelayPlayAudio(name, float.Parse(ss[1], CultureInfo.InvariantCulture), audio.IsLoop));
             }
             else
             {
@@ -419,6 +420,11 @@ public class Role : MonoBehaviour
 
     public void Mark()
     {
+        if (ea != null)
+        {
+            ea.Mark();
+        }
+
         if (null != ani && gameObject.activeSelf)
         {
             // Saves the position, scale, active flag and the first configured state that matches
@@ -443,11 +449,6 @@ public class Role : MonoBehaviour
         }
 
         markItem = new RelifeData(trs.localPosition, trs.localScale, string.Empty, aniLayer, gameObject.activeSelf);
-
-        if (ea != null)
-        {
-            ea.Mark();
-        }
     }
 
     public void ResetToMark()

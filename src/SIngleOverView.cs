@@ -16,14 +16,20 @@ public class SingleOverView : BaseView
         tittleTex = transform.Find("Tittle").GetComponent<Text>();
         ok.gameObject.SetActive(true);
         Utils.SetUIGrey(ok, false);
+        bool isPaid = false;
         EventHandle.RegistEvent<EventHandle.Click>(ok, (g) => 
         {
-            // Every tap starts a new ad, even after a success greys the button. The fixed 400-coin
-            // bonus is paid for each successful ad.
+            // A tap starts an ad until one succeeds; that greys the button and pays the fixed
+            // 400-coin bonus once.
+            if (isPaid)
+            {
+                return;
+            }
             AdsManager.ShowRewardAds(AdsManager.ERewardVideoType.Gettips_StoryEnd, isSuccess => 
             {
                 if (isSuccess)
                 {
+                    isPaid = true;
                     Utils.SetUIGrey(ok, true);
                     GoldView.AddGold(400,
                         ok.GetComponent<RectTransform>(),

@@ -93,7 +93,8 @@ public class SpineAttachmentChange : MonoBehaviour
         Material material = null;
         if (m_slotDict.ContainsKey(slot.Data.Name))
         {
-            // The old material is dropped from the dictionary but not destroyed here.
+            // The old material is destroyed before the new one takes its place.
+            Destroy(m_slotDict[slot.Data.Name]);
             m_slotDict.Remove(slot.Data.Name);
         }
         // Only region and mesh attachments are swapped; other attachment kinds are left unchanged.

@@ -195,6 +195,7 @@ public class StoriesView : BaseView
                     var temp = StoreTemplate.Tem("BuyPre");
                     u.Buy(temp.key, UserData.IapType.Stories, temp.IapId, UserData.IapFrom.Stories, () =>
                     {
+                        isStorePur = true;
                         u.UnlockBranch(bt, bt.begin);
                         OpenLevel(bt);
                     });

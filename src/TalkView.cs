@@ -1,6 +1,7 @@
 using DG.Tweening;
 using MiniFramework;
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -66,13 +67,13 @@ public class TalkView : BaseView
             {
                 // With no delay field the previous entry's delay is reused; the first entry
                 // without one waits zero seconds.
-                delay = float.Parse(arr[1]);
+                delay = float.Parse(arr[1], CultureInfo.InvariantCulture);
             }
             yield return new WaitForSeconds(delay);
             if (arr.Length > 2)
             {
                 string[] xy = arr[2].Split('_');
-                offerPos = new Vector3(float.Parse(xy[0]), float.Parse(xy[1]), 0);
+                offerPos = new Vector3(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture), 0);
                 // Called at once so the bubble jumps to the new offset before it shows, instead of
                 // waiting a frame.
                 Update();

@@ -57,9 +57,7 @@ namespace MiniFramework
             RenderTexture.active = currentTargetTexture;
 
             Texture2D tex = new Texture2D(Screen.width, Screen.height);
-            // The y destination is 20, so the image is shifted up by 20 pixels and the top 20 rows
-            // of the source are cut off.
-            tex.ReadPixels(new Rect(0, 0, tex.width, tex.height), 0, 20);
+            tex.ReadPixels(new Rect(0, 0, tex.width, tex.height), 0, 0);
             tex.Apply();
 
             camera.targetTexture = null;
@@ -71,6 +69,7 @@ namespace MiniFramework
 
             string path = string.Format("{0}/MiniFramework/Resources/Map/Picture/{1}.png", Application.dataPath, name);
             File.WriteAllBytes(path, tex.EncodeToPNG());
+            Destroy(tex);
         }
     }
 }

@@ -161,6 +161,8 @@ namespace UnityEngine
         {
             return new RenderTexture(width, height, depthBuffer, format);
         }
+        /// <summary>Hands back a texture from GetTemporary; with no pool here it is destroyed.</summary>
+        public static void ReleaseTemporary(RenderTexture temp) { if (temp != null) Destroy(temp); }
     }
 
     public class Font : Object { }

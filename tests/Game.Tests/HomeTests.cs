@@ -133,6 +133,9 @@ public class HomeTests
         World.Wait(3);
         Assert.Equal(250, UserData.Single.gold);
         Assert.False(World.Active("UIRoot/SigninView"));
+        GoldView.AddGold(50);
+        World.Wait(2);
+        Assert.Equal(300, UserData.Single.gold);
     }
 
     [Fact]
@@ -155,6 +158,14 @@ public class HomeTests
         Host.Start();
         World.WaitFor(() => UIManager.GetWindow<HomeView>() != null, 10);
         Assert.True(World.Active("UIRoot/GuidView"));
+        World.Wait(0.1f);
+        for (int i = 0; i < 2; i++)
+        {
+            World.Click("UIRoot/HomeView/Level");
+            Assert.False(World.Active("UIRoot/GuidView/Image"));
+            World.Click("UIRoot/LevelView/Con/CloseBtn");
+            Assert.True(World.Active("UIRoot/GuidView/Image"));
+        }
         World.Click("UIRoot/HomeView/DecorationButton");
         Assert.False(UserData.Single.GuideActive);
         Assert.False(World.Active("UIRoot/GuidView"));

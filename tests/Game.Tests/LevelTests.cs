@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using MiniFramework;
 using UnityEngine;
 using Xunit;
@@ -35,6 +37,45 @@ public class LevelTests
         Assert.Equal(200, UserData.Single.gold);
         World.Click("UIRoot/ResultBView/btns/Continue");
         World.WaitFor(() => Map.currRoomId == 1002 && World.Active("UIRoot/MainView"), 3);
+        Assert.True(World.Active("UIRoot/MainView/Skip"));
+    }
+
+    [Fact]
+    public void AReviveShowsTheRolesImageAtTheMarkAndItsSpeedReadsAlikeInEveryCulture()
+    {
+        StartLevel();
+        GameObject go = new GameObject("girl");
+        go.SetActive(false);
+        SpriteRenderer image = go.AddComponent<SpriteRenderer>();
+        Animator ani = go.AddComponent<Animator>();
+        EventAction ea = go.AddComponent<EventAction>();
+        var sprites = new List<Sprite> { Resources.Load<Sprite>("decorations/wall/wall_01"), Resources.Load<Sprite>("decorations/wall/wall_02") };
+        ea.imgList = sprites;
+        ea.isImgLoop = true;
+        go.SetActive(true);
+        Role role = go.GetComponent<Role>();
+        ea.PlayAction();
+        ani.Play(ActionMap.Ins.stateNameDic["girl"].states[0]);
+        role.Mark();
+        ea.PlayAction();
+        role.ResetToMark();
+        Assert.Same(sprites[1], image.sprite);
+
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            RoleAction walk = new RoleAction();
+            walk.s = "1.5";
+            walk.d = 1;
+            role.PlayAction(walk);
+            World.Wait(0.8f);
+            Assert.InRange(go.transform.localPosition.x, 1f, 1.3f);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]
@@ -128,6 +169,11 @@ public class LevelTests
                 string result = "Result" + "BCDE"[group] + "View";
                 World.StartToHome();
                 World.WinFromHome(1001, result);
+                World.Click("UIRoot/" + result + "/btns/Double");
+                World.Wait(1.5f);
+                World.Click("UIRoot/" + result + "/btns/Double");
+                World.Wait(2.5f);
+                Assert.Equal(200, UserData.Single.gold);
                 World.Click("UIRoot/" + result + "/btns/Continue");
                 World.WaitFor(() => Map.currRoomId == 1002 && World.Active("UIRoot/MainView"), 3);
             }
@@ -170,9 +216,16 @@ public class LevelTests
         {
             Environment.SetEnvironmentVariable("GAMESERVER_FAIL_BUNDLES", null);
         }
-        Environment.SetEnvironmentVariable("GAMESERVER_MIN_APP_VERSION", "9.9.9");
+        Environment.SetEnvironmentVariable("GAMESERVER_MIN_APP_VERSION", "1.10.0");
         try
         {
+            World.StartToHome();
+            Application.version = "2.0.0";
+            UserData.Single.currLevel = 1007;
+            World.Click("UIRoot/HomeView/ClickArea");
+            World.WaitFor(() => Map.currRoomId == 1007 && World.Active("UIRoot/MainView"), 5);
+
+            Environment.SetEnvironmentVariable("GAMESERVER_MIN_APP_VERSION", "9.9.9");
             World.StartToHome();
             UserData.Single.currLevel = 1007;
             World.Click("UIRoot/HomeView/ClickArea");

@@ -65,6 +65,9 @@ public class ShopTests
         World.WaitFor(() => UIManager.GetWindow<HomeView>() != null, 10);
         World.Click("UIRoot/HomeView/Plot");
         World.WaitFor(() => World.Active("UIRoot/StoriesView"), 3);
+        Transform view = null;
+        ResourceManager.LoadResources<Transform>("StoriesView", t => view = t);
+        World.WaitFor(() => view != null, 3);
         World.Click(Stories + "#1");
         World.Wait(1);
         Assert.Contains("store: purchase " + StoreTemplate.Tem("BuyPre").IapId + " unpaid", World.Log.ToString());
@@ -119,6 +122,15 @@ public class ShopTests
         World.WaitFor(() => World.Active("UIRoot/BranchTipView"), 2);
         World.Click("UIRoot/BranchTipView/btns/cancel");
         World.WaitFor(() => Map.currRoomId == 1011 && World.Active("UIRoot/MainView"), 3);
+
+        int cancels = 0;
+        BranchShowView.Create(Conf.storiesItems.list[0], () => cancels++);
+        World.Click("UIRoot/BranchTipView/btns/cancel");
+        Assert.Equal(1, cancels);
+        BranchTipView.Create(2001);
+        World.Click("UIRoot/BranchTipView/btns/sure");
+        World.Click("UIRoot/BranchTipView/btns/cancel");
+        Assert.False(World.Active("UIRoot/BranchTipView"));
     }
 
     [Fact]
@@ -136,15 +148,25 @@ public class ShopTests
     [Fact]
     public void AReleaseResourceIsFetchedOnceAndThenReadFromDisk()
     {
-        World.StartToHome();
+        World.Fresh();
+        Host.Start();
+        string failed = null;
         TextAsset got = null;
+        // Both wait for the version list; the missing one fails and the next still loads.
+        ResourcesLoad.LoadResAsync<TextAsset>("missing", null, true, null, e => failed = e);
         ResourcesLoad.LoadResAsync<TextAsset>("sample", r => got = r);
         World.WaitFor(() => got != null, 3);
+        Assert.NotNull(failed);
         Assert.True(File.Exists(API.DataPath + "/resources/sample"));
         got = null;
         int downloads = World.Log.ToString().Split("开始下载").Length;
         ResourcesLoad.LoadResAsync<TextAsset>("sample", r => got = r);
         Assert.NotNull(got);
         Assert.Equal(downloads, World.Log.ToString().Split("开始下载").Length);
+
+        File.WriteAllText(API.DataPath + "/resources/sample", "changed");
+        got = null;
+        ResourcesLoad.LoadResAsync<TextAsset>("sample", r => got = r);
+        World.WaitFor(() => got != null, 3);
     }
 }

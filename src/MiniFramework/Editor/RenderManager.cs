@@ -75,6 +75,10 @@ namespace MiniFramework.Editor
         /// </summary>
         public void Clear()
         {
+            foreach (Camera cam in GetComponentsInChildren<Camera>())
+            {
+                RenderTexture.ReleaseTemporary(cam.targetTexture);
+            }
             Utils.RemoveAllChildren(transform);
             // Resets spacing so new rigs start again at the origin.
             posIndex = 0;
