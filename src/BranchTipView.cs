@@ -11,7 +11,7 @@ public class BranchTipView : BaseView
 {
     private static BranchTipView ins;
 
-    private Text name;
+    private Text nameText;
     private Image icon;
     private Transform ok;
     private Transform cancel;
@@ -56,7 +56,7 @@ public class BranchTipView : BaseView
         // Moves the dialog to the last sibling so it draws above every other window under the UI
         // root.
         ins.transform.SetSiblingIndex(UIManager.UiRoot.childCount - 1);
-        name = transform.Find("Name").GetComponent<Text>();
+        nameText = transform.Find("Name").GetComponent<Text>();
         icon = transform.Find("Icon").GetComponent<Image>();
         ok = transform.Find("btns/sure");
         cancel = transform.Find("btns/cancel");
@@ -98,7 +98,7 @@ public class BranchTipView : BaseView
                 break;
             }
         }
-        LocalizatioTex.SetTex(name,Common.GetString(item.name));
+        LocalizatioTex.SetTex(nameText,Common.GetString(item.name));
         // The sprite path comes from the level number, for example level 12 loads "branchTip/12".
         icon.sprite = ResourceManager.GetSprite("branchTip/" + levelId);
         ok.gameObject.SetActive(true);

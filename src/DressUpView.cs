@@ -54,10 +54,9 @@ public class DressUpView : BaseView
             {
                 string key = ((UserData.DressType)i).ToString();
                 var index = data[key];
-                string miku = key + "_0" + index;
-                var it = ItemTemplate.Tem(miku);
+                string itemKey = key + "_0" + index;
 
-                UserData.Single.SendSaveFurniture(miku);
+                UserData.Single.SendSaveFurniture(itemKey);
             }
         }
 
@@ -275,9 +274,9 @@ public class DressUpView : BaseView
     private void OnRefreshCellCall(int id, Transform trs, int index)
     {
         trs.name = id.ToString();
-        Widget.DressTypeItem ins = DressTypeItemList[index];
-        ins.Refresh(names[id]);
-        ins.OnSelect(currSelectType == id);
+        Widget.DressTypeItem typeItem = DressTypeItemList[index];
+        typeItem.Refresh(names[id]);
+        typeItem.OnSelect(currSelectType == id);
     }
     #endregion
 }

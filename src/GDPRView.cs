@@ -24,8 +24,8 @@ public class GDPRView : BaseView
         // On notched screens the banner is moved 120 units down to clear the notch.
         if(WJUtils.IsIphoneXSeries() || WJUtils.IsAndroidNotchSupport())
         {
-            var trs = con.localPosition;
-            con.localPosition = new Vector3(trs.x, trs.y - 120, trs.z);
+            var pos = con.localPosition;
+            con.localPosition = new Vector3(pos.x, pos.y - 120, pos.z);
         }
         StartCoroutine(DelayDestroy());
     }

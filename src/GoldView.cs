@@ -46,8 +46,8 @@ public class GoldView : MonoBehaviour
         MsgHandle.Instance.Add<bool>(Define.Msg.SHOW_OR_SHIDE_GOLD, ShowOrShide);
         if(WJUtils.IsIphoneXSeries() || WJUtils.IsAndroidNotchSupport())
         {
-            var trs = con.localPosition;
-            con.localPosition = new Vector3(trs.x, trs.y - 85, trs.z);
+            var pos = con.localPosition;
+            con.localPosition = new Vector3(pos.x, pos.y - 85, pos.z);
         }
     }
 

@@ -21,8 +21,8 @@ public class HomeView : BaseView
 	private MarkButton            plotBtn;
 	private MarkButton            dressBtn;
 	private MarkButton            decorationBtn;
-	private Transform             isNoADSBtn;
-	private Transform             restoreToggle;
+	private Transform             noAdsBtn;
+	private Transform             restoreBtn;
 	private Toggle                musicToggle;
 	private Toggle                voiceToggle;
 	private Toggle                shakeToggle;
@@ -45,8 +45,8 @@ public class HomeView : BaseView
 		musicToggle = tf.Find("SettingCon/Up/Music").GetComponent<Toggle>();
 		shakeToggle = tf.Find("SettingCon/Up/Snake").GetComponent<Toggle>();
 		gdprToggle = tf.Find("SettingCon/Up/Gdpr").GetComponent<Toggle>();
-		restoreToggle = tf.Find("SettingCon/Up/Restore");
-		isNoADSBtn = tf.Find("NoAds");
+		restoreBtn = tf.Find("SettingCon/Up/Restore");
+		noAdsBtn = tf.Find("NoAds");
 		vivoTex = tf.Find("SettingCon/Vivo").GetComponent<Text>();
 		levelTex = tf.Find("LevelTex").GetComponent<Text>();
 		oppo = tf.Find("Oppo");
@@ -65,8 +65,8 @@ public class HomeView : BaseView
 		EventHandle.RegistEvent<EventHandle.Click>(tf.Find("LeftUp/Share"), OnShare);
 		EventHandle.RegistEvent<EventHandle.Click>(levelBtn, OnLevel);
 		EventHandle.RegistEvent<EventHandle.Click>(plotBtn.transform, OnPlot);
-		EventHandle.RegistEvent<EventHandle.Click>(restoreToggle, OnRestore);
-		EventHandle.RegistEvent<EventHandle.Click>(isNoADSBtn, OnNoAds);
+		EventHandle.RegistEvent<EventHandle.Click>(restoreBtn, OnRestore);
+		EventHandle.RegistEvent<EventHandle.Click>(noAdsBtn, OnNoAds);
 		EventHandle.RegistEvent<EventHandle.Click>(dressBtn.transform, OnDress);
 		EventHandle.RegistEvent<EventHandle.Click>(decorationBtn.transform, OnDecoration);
 
@@ -99,16 +99,16 @@ public class HomeView : BaseView
 		// Purchase buttons are hidden when ads were already removed, purchases are disabled, or
 		// the domestic ad package is in use; otherwise only the no-ads button is shown.
 		if (Common.IsDomesticAdPackage() || UserData.Single.isNoADS || Common.IsIapDisabled()) {
-			restoreToggle.gameObject.SetActive(false);
-			isNoADSBtn.gameObject.SetActive(false);
+			restoreBtn.gameObject.SetActive(false);
+			noAdsBtn.gameObject.SetActive(false);
 		}
 		else if (!UserData.Single.isNoADS) {
-			isNoADSBtn.gameObject.SetActive(true);
+			noAdsBtn.gameObject.SetActive(true);
 		}
 
 		// On Android restore is hidden regardless of the purchase state above.
 		if (Application.platform == RuntimePlatform.Android) {
-			restoreToggle.gameObject.SetActive(false);
+			restoreBtn.gameObject.SetActive(false);
 		}
 
 		// On notched screens the top-left buttons and the logo move down 85 units to clear the
@@ -355,9 +355,9 @@ public class HomeView : BaseView
 	private void OnPAISuccess()
 	{
 		// Unity's overloaded null check also catches a destroyed view still receiving the message.
-		if (this != null && isNoADSBtn != null && restoreToggle != null) {
-			isNoADSBtn.gameObject.SetActive(false);
-			restoreToggle.gameObject.SetActive(false);
+		if (this != null && noAdsBtn != null && restoreBtn != null) {
+			noAdsBtn.gameObject.SetActive(false);
+			restoreBtn.gameObject.SetActive(false);
 		}
 	}
 

@@ -49,8 +49,8 @@ public class MainView : BaseView
 
         if (WJUtils.IsIphoneXSeries() || WJUtils.IsAndroidNotchSupport())
         {
-            Vector3 tagV = transform.localPosition;
-            transform.localPosition = new Vector3(tagV.x, tagV.y - 95f, tagV.z);
+            Vector3 pos = transform.localPosition;
+            transform.localPosition = new Vector3(pos.x, pos.y - 95f, pos.z);
         }
 
         EventHandle.RegistEvent<EventHandle.Click>(homeBtn, OnReturnHome);
@@ -126,7 +126,7 @@ public class MainView : BaseView
         API.LoadSceneAnysc(API.Scene.DRESSSCENE, API.LoadDress);
     }
 
-    void ShowAction(string[] acs)
+    void ShowAction(string[] icons)
     {
         doubleBtn.gameObject.SetActive(false);
 
@@ -143,19 +143,19 @@ public class MainView : BaseView
 
         UserData.Single.SendChooseStartMT();
 
-        for (int i = 0; i < acs.Length; i++)
+        for (int i = 0; i < icons.Length; i++)
         {
             Transform t = Instantiate(actionItem, actions);
             // The first two options always show. The third shows if trirdrdOption is above 1 and
             // this is not the first choice, or if this is the first choice and trirdrdOption is
             // not 3.
             t.gameObject.SetActive(i <= 1 || (i == 2 && UserData.Single.ChooseId > 0 && Define.trirdrdOption > 1) || (i == 2 && UserData.Single.ChooseId == 0 && Define.trirdrdOption != 3));
-            SelectItem tSi = t.gameObject.AddComponent<SelectItem>();
-            tSi.Init(i, acs[i], OnClickAction);
+            SelectItem item = t.gameObject.AddComponent<SelectItem>();
+            item.Init(i, icons[i], OnClickAction);
         }
     }
 
-    void OnClickAction(SelectItem ws)
+    void OnClickAction(SelectItem item)
     {
         // Only one pick per set of options; later clicks are ignored until DoHide clears
         // curSelect.
@@ -164,7 +164,7 @@ public class MainView : BaseView
             return;
         }
         UserData u = UserData.Single;
-        if (ws.index == 2 && !u.CheckThirdOption(u.currLevel, u.ChooseId))
+        if (item.index == 2 && !u.CheckThirdOption(u.currLevel, u.ChooseId))
         {
             // Same visibility rule as in ShowAction, so only a visible, still locked third option
             // asks for an ad.
@@ -172,10 +172,10 @@ public class MainView : BaseView
             {
                 AdsManager.ShowRewardAds(AdsManager.ERewardVideoType.ThirdOption, (s) =>
                 {
-                    if (s == true)
+                    if (s)
                     {
                         u.UnLockThirdOption(u.currLevel, u.ChooseId);
-                        Focus(ws);
+                        Focus(item);
                         DeltaDNAEventHelper.TrackRewardedVideoEvent(API.DdnaLevelId, AdsManager.ERewardVideoType.ThirdOption.ToString(), UserData.RewardType.ThirdOption.ToString());
                     }
                 });
@@ -184,12 +184,12 @@ public class MainView : BaseView
                 return;
             }
         }
-        Focus(ws);
+        Focus(item);
     }
 
-    void Focus(SelectItem ws)
+    void Focus(SelectItem item)
     {
-        curSelect = ws;
+        curSelect = item;
         curSelect.OnFocus();
         UserData u = UserData.Single;
         doubleBtn.gameObject.SetActive(Define.Speed_x2 == 1 && u.CheckChooseIDIsPass(u.currLevel, u.ChooseId + 1));
@@ -199,13 +199,13 @@ public class MainView : BaseView
             skipBtn.gameObject.SetActive(false);
         }
 
-        List<int> actions = ActionMap.Ins.currSelectAction.act;
+        List<int> actionIds = ActionMap.Ins.currSelectAction.act;
         // Options beyond the action list only take focus and run no action.
-        if (actions.Count > ws.index)
+        if (actionIds.Count > item.index)
         {
-            ActionMap.itemIndex = ws.index;
-            ActionMap.Ins.BeginRecord(new List<int>() { actions[ws.index] });
-            ActionMap.Action(new List<int>() { actions[ws.index] });
+            ActionMap.itemIndex = item.index;
+            ActionMap.Ins.BeginRecord(new List<int>() { actionIds[item.index] });
+            ActionMap.Action(new List<int>() { actionIds[item.index] });
             Common.PlaySoundEffect("Common:button");
         }
     }

@@ -15,9 +15,9 @@ public class StoriesView : BaseView
     private Transform restoreBtn;
     private Transform item;
     private Transform adsItem;
-    private Transform scrolCon;
+    private Transform content;
     private Transform con;
-    private RectTransform scroCon;
+    private RectTransform contentRect;
     private RectTransform scrollPoint;
     private LoopLayoutGrid llg;
     private PageView pv;
@@ -25,18 +25,18 @@ public class StoriesView : BaseView
     private List<StoriesItem> caches = new List<StoriesItem>();
 
     public Sprite[] adsImgList;
-    private bool isStorePur;
+    private bool isStorePurchased;
     private void Awake()
     {
         closeIsDestroy = false;
         con = transform.Find("Con");
         restoreBtn = transform.Find("Con/ReStore");
         scrollPoint = transform.Find("Con/ScrollView").GetComponent<RectTransform>();
-        scrolCon = transform.Find("Con/ScrollView/Viewport/Content");
+        content = transform.Find("Con/ScrollView/Viewport/Content");
         item = transform.Find("Con/ScrollView/Viewport/Item");
         adsItem = transform.Find("Con/PageView/Viewport/Item");
-        scroCon = scrolCon.GetComponent<RectTransform>();
-        llg = scrolCon.GetComponent<LoopLayoutGrid>();
+        contentRect = content.GetComponent<RectTransform>();
+        llg = content.GetComponent<LoopLayoutGrid>();
         pv = transform.Find("Con/PageView").GetComponent<PageView>();
         adsLlg = transform.Find("Con/PageView/Viewport/Content").GetComponent<LoopLayoutGrid>();
         EventHandle.RegistEvent<EventHandle.Click>(transform.Find("Con/CloseBtn"), OnClose);
@@ -51,19 +51,19 @@ public class StoriesView : BaseView
         // spacing and the item template, so wider screens keep the authored sizes.
         if (Screen.width * 1.0f / Screen.height < 0.55979455f)
         {
-            var spa = llg.spacing;
-            var cel = llg.cellSize;
+            var spacing = llg.spacing;
+            var cellSize = llg.cellSize;
             // Scale factor is the screen ratio over the reference, always below 1 here; e.g. a
             // 0.46 ratio gives about 0.82, so a 300x400 cell becomes about 246x328.
-            float adap = (Screen.width * 1.0f / Screen.height) / 0.55979455f;
-            llg.cellSize = new Vector2(cel.x * adap, cel.y * adap);
-            llg.spacing = new Vector2(spa.x * adap, spa.y * adap);
+            float scale = (Screen.width * 1.0f / Screen.height) / 0.55979455f;
+            llg.cellSize = new Vector2(cellSize.x * scale, cellSize.y * scale);
+            llg.spacing = new Vector2(spacing.x * scale, spacing.y * scale);
             var v2 = item.GetComponent<RectTransform>().sizeDelta;
-            item.GetComponent<RectTransform>().sizeDelta = new Vector2(v2.x * adap, v2.y * adap);
+            item.GetComponent<RectTransform>().sizeDelta = new Vector2(v2.x * scale, v2.y * scale);
         }
         // Removed again in OnDestroy; since closeIsDestroy is false, the view can close and reopen
         // without adding this handler twice.
-        MsgHandle.Instance.Add(Define.Msg.STORIES_PURCHASE_SUCC, OnPAISuccess);
+        MsgHandle.Instance.Add(Define.Msg.STORIES_PURCHASE_SUCC, OnStoriesPurchased);
         // Must be set before Init calls Reset, which builds the cells through these callbacks.
         llg.onCreateCellCall = OnCreate;
         llg.onRefreshCellCall = OnRefreshItemCell;
@@ -74,7 +74,7 @@ public class StoriesView : BaseView
     protected override void OnDestroy()
     {
         base.OnDestroy();
-        MsgHandle.Instance.Remove(Define.Msg.STORIES_PURCHASE_SUCC, OnPAISuccess);
+        MsgHandle.Instance.Remove(Define.Msg.STORIES_PURCHASE_SUCC, OnStoriesPurchased);
     }
     public void OnClose(GameObject g)
     {
@@ -126,10 +126,10 @@ public class StoriesView : BaseView
         base.Init();
         UserData.Single.isBranchOpened = true;
         UserData.Single.isBranchMark = true;
-        isStorePur = UserData.Single.GetStoreTempleteUnlock(StoreTemplate.Tem("BuyPre"));
+        isStorePurchased = UserData.Single.GetStoreTempleteUnlock(StoreTemplate.Tem("BuyPre"));
         // Restore is hidden on Android, once the bundle is owned, or when in-app purchases are
         // off.
-        if (Application.platform == RuntimePlatform.Android || isStorePur || Common.IsIapDisabled())
+        if (Application.platform == RuntimePlatform.Android || isStorePurchased || Common.IsIapDisabled())
         {
             restoreBtn.gameObject.SetActive(false);
         }
@@ -162,8 +162,8 @@ public class StoriesView : BaseView
             UserData u = UserData.Single;
             if (bt.type == 1)
             {
-                int currLevle = u.GetBranchCurrLevel(bt);
-                if (u.CheckBranchLevelUnlokck(bt, currLevle))
+                int currLevel = u.GetBranchCurrLevel(bt);
+                if (u.CheckBranchLevelUnlokck(bt, currLevel))
                 {
                     OpenLevel(bt);
                 }
@@ -175,7 +175,7 @@ public class StoriesView : BaseView
                     {
                         if (succ)
                         {
-                            u.UnlockBranch(bt, currLevle);
+                            u.UnlockBranch(bt, currLevel);
                             DeltaDNAEventHelper.TrackRewardedVideoEvent(API.DdnaLevelId, AdsManager.ERewardVideoType.SideStory.ToString(), UserData.RewardType.SideStory.ToString(), 1);
                             OpenLevel(bt);
                         }
@@ -186,7 +186,7 @@ public class StoriesView : BaseView
             {
                 // Owning the purchase bundle opens every type 2 story without checking per-story
                 // unlock.
-                if (isStorePur || u.CheckBranchLevelUnlokck(bt, bt.begin))
+                if (isStorePurchased || u.CheckBranchLevelUnlokck(bt, bt.begin))
                 {
                     OpenLevel(bt);
                 }
@@ -195,7 +195,7 @@ public class StoriesView : BaseView
                     var temp = StoreTemplate.Tem("BuyPre");
                     u.Buy(temp.key, UserData.IapType.Stories, temp.IapId, UserData.IapFrom.Stories, () =>
                     {
-                        isStorePur = true;
+                        isStorePurchased = true;
                         u.UnlockBranch(bt, bt.begin);
                         OpenLevel(bt);
                     });
@@ -218,7 +218,7 @@ public class StoriesView : BaseView
         trs.Find("mask/icon").GetComponent<Image>().sprite = adsImgList[id];
     }
 
-    void OnPAISuccess()
+    void OnStoriesPurchased()
     {
         // Unity's overloaded equality makes this false once the view is destroyed, so a late
         // message does not touch destroyed objects.

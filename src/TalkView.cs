@@ -15,7 +15,7 @@ public class TalkView : BaseView
     Image tipImg;
     Transform bg;
     Transform follow;
-    Vector3 offerPos = Vector3.up * 7.1f;
+    Vector3 offset = Vector3.up * 7.1f;
     string[] arr;
     float delay;
     string temStr = string.Empty;
@@ -51,7 +51,7 @@ public class TalkView : BaseView
     {
         if (null != follow)
         {
-            transform.position = ActionMap.Ins.WorldPosToUiPos(follow.position + offerPos);
+            transform.position = ActionMap.Ins.WorldPosToUiPos(follow.position + offset);
         }
     }
 
@@ -73,7 +73,7 @@ public class TalkView : BaseView
             if (arr.Length > 2)
             {
                 string[] xy = arr[2].Split('_');
-                offerPos = new Vector3(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture), 0);
+                offset = new Vector3(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture), 0);
                 // Called at once so the bubble jumps to the new offset before it shows, instead of
                 // waiting a frame.
                 Update();

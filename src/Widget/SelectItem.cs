@@ -17,7 +17,7 @@ namespace Widget
         public void Init(int index, string icon, UnityAction<SelectItem> onClick)
         {
             this.index = index;
-            // Named by index so that a click can pick one option by path (Actions/actionItem1).
+            // One name per option: actionItem0, actionItem1, ...
             name = "actionItem" + index;
             Image img = transform.Find("Icon").GetComponent<Image>();
             for (int i = 0; i < Map.selectIcons.Length; i++)
