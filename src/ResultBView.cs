@@ -96,7 +96,7 @@ public class ResultBView : ResultBaseView
     {
         base.Init(args);
 
-        UserData usa = UserData.Single;
+        UserData userData = UserData.Single;
         Common.PlaySoundEffect("SFX:win");
 
         GoldView.Show();
@@ -112,16 +112,16 @@ public class ResultBView : ResultBaseView
         giftAni.gameObject.SetActive(false);
         continueVedio.gameObject.SetActive(false);
 
-        plotBtn.markActive = !usa.isBranchMark;
+        plotBtn.markActive = !userData.isBranchMark;
         // Side stories need the feature flag, the main map, and maxUnlockLevel at least
         // unlockBranchId + 1; at exactly that level the story must also have been opened already.
         plotBtn.active = (Define.sidestory == 1 && !UserData.isBranchMap) &&
-            usa.maxUnlockLevel >= Define.unlockBranchId + 1 &&
-            (usa.isBranchOpened || usa.maxUnlockLevel > Define.unlockBranchId + 1);
+            userData.maxUnlockLevel >= Define.unlockBranchId + 1 &&
+            (userData.isBranchOpened || userData.maxUnlockLevel > Define.unlockBranchId + 1);
 
         // With the old placement (0) the interstitial plays on arriving here; with placement 1 it
         // plays on Continue or Replay instead.
-        if (usa.isCheckIns && Define.interstitial_newPlacement == 0)
+        if (userData.isCheckIns && Define.interstitial_newPlacement == 0)
         {
             StartCoroutine(DelayIns());
         }
@@ -133,38 +133,36 @@ public class ResultBView : ResultBaseView
             boxEff.gameObject.SetActive(false);
             girlImg.gameObject.SetActive(false);
 
-            StoriesItems.StoriesItem stormConif = UserData.currBranchTemplete;
-            ItemTemplate itemConfig = ItemTemplate.Tem(stormConif.gift);
+            StoriesItems.StoriesItem story = UserData.currBranchTemplete;
+            ItemTemplate itemConfig = ItemTemplate.Tem(story.gift);
             // Reaching the story's end room resets branch progress; any other room records the
             // pass. This runs before GetBranchCurrLevel so the next level read reflects this pass.
-            if(Map.currRoomId == stormConif.end)
-                usa.ResetBranch(stormConif);
+            if(Map.currRoomId == story.end)
+                userData.ResetBranch(story);
             else
-                usa.PassBranch(stormConif, Map.currRoomId);//保存通关进度
-            int passlv = usa.GetBranchCurrLevel(stormConif);
+                userData.PassBranch(story, Map.currRoomId);//保存通关进度
+            int passlv = userData.GetBranchCurrLevel(story);
 
             // A paid (type 1) story whose next level is still locked shows the video icon on
             // Continue; OnContinue checks the same condition before asking for a reward ad.
-            if (passlv > stormConif.begin && stormConif.type == 1 && !usa.CheckBranchLevelUnlokck(stormConif, passlv))
+            if (passlv > story.begin && story.type == 1 && !userData.CheckBranchLevelUnlokck(story, passlv))
                 continueVedio.gameObject.SetActive(true);
-            bool isown = usa.CheckIsOwn(itemConfig.key);
-            bool isFirstPass = usa.IsFristPassBranch(stormConif);
             // The chest is shown only while the story's gift is unowned and the story has never
             // been completed. On the end room it is filled, the gift unlocked and first completion
             // recorded, so later runs fall to the girl branch.
-            if (Define.sidestory == 1 && !usa.CheckIsOwn(itemConfig.key) && !usa.IsFristPassBranch(stormConif))
+            if (Define.sidestory == 1 && !userData.CheckIsOwn(itemConfig.key) && !userData.IsFristPassBranch(story))
             {
                 girlImg.gameObject.SetActive(false);
                 boxImg.transform.parent.gameObject.SetActive(true);
-                int passCnt = usa.GetBranchPassCnt(stormConif);
-                int proCnt = usa.GetBranchProCnt(stormConif);
-                if (Map.currRoomId == stormConif.end)
+                int passCnt = userData.GetBranchPassCnt(story);
+                int proCnt = userData.GetBranchProCnt(story);
+                if (Map.currRoomId == story.end)
                 {
-                    usa.FristPassBranch(stormConif);
+                    userData.FristPassBranch(story);
                     boxImg.fillAmount = 1;
                     boxProTex.text = proCnt + "/" + proCnt;
-                    usa.UnLock(itemConfig);
-                    usa.SendGetSkin(itemConfig.key, itemConfig.BuyType, UserData.SkinSource.BRANCH); 
+                    userData.UnLock(itemConfig);
+                    userData.SendGetSkin(itemConfig.key, itemConfig.BuyType, UserData.SkinSource.BRANCH); 
                     // The gift reveal and the buttons wait 2 seconds so the filled chest is seen
                     // first; ShowBtns runs only inside this callback on this path.
                     StaticUtils.DelayToDo(this, 2f, () =>
@@ -179,7 +177,7 @@ public class ResultBView : ResultBaseView
                 }
                 else
                 {
-                    boxImg.fillAmount = usa.GetBranchProcess(stormConif);
+                    boxImg.fillAmount = userData.GetBranchProcess(story);
                     boxProTex.text = passCnt + "/" + proCnt;
                     ShowBtns();
                 }
@@ -196,14 +194,14 @@ public class ResultBView : ResultBaseView
             girlImg.gameObject.SetActive(true);
             boxImg.transform.parent.gameObject.SetActive(false);
             UserData.isLevelGetSkin = false;
-            int currlv = usa.currLevel;
-            bool isactive = usa.CheckActiveItem();
+            int currlv = userData.currLevel;
+            bool isactive = userData.CheckActiveItem();
             // Levels are numbered from 1000, so every third level from there (1000, 1003, 1006...)
             // completes a skin on its first pass, provided an active skin item exists. Replaying
             // such a level does not award it again.
-            if ((currlv - 1000) % 3 == 0 && usa.IsFirstPass(currlv) && isactive)
+            if ((currlv - 1000) % 3 == 0 && userData.IsFirstPass(currlv) && isactive)
             {
-                ItemTemplate it = usa.GetActiveItem();
+                ItemTemplate it = userData.GetActiveItem();
                 skinProgress.fillAmount = 1;
                 skinProgressTex.text = "100%";
                 StaticUtils.DelayToDo(this, 0.5f, () =>
@@ -225,7 +223,7 @@ public class ResultBView : ResultBaseView
                     // Progress toward the next skin counts from 1001: maxUnlockLevel 1005 gives
                     // (1005-1001)%3 = 1, shown as 33%; 1006 gives 2, shown as 66%. A remainder of
                     // 0 hides the bar, since that step awards the skin instead.
-                    int tempcnt = (usa.maxUnlockLevel - 1001) % 3;
+                    int tempcnt = (userData.maxUnlockLevel - 1001) % 3;
                     if (tempcnt == 0)
                         skinProgress.transform.parent.gameObject.SetActive(false);
                     else
@@ -266,13 +264,13 @@ public class ResultBView : ResultBaseView
             // maxLevelCnt, or when the current level is not a story level and is not the one just
             // below maxUnlockLevel; otherwise Map picks a random level. This runs after the coins
             // are awarded, so replay (OnReset) restores currLevel from Map.currRoomId.
-            if (usa.maxUnlockLevel - 1000 <= usa.maxLevelCnt || (Conf.levelItems.Tem(usa.currLevel).storyType != 1 && usa.currLevel != usa.maxUnlockLevel - 1))
+            if (userData.maxUnlockLevel - 1000 <= userData.maxLevelCnt || (Conf.levelItems.Tem(userData.currLevel).storyType != 1 && userData.currLevel != userData.maxUnlockLevel - 1))
             {
-                usa.currLevel++;
+                userData.currLevel++;
             }
             else
             {
-                usa.currLevel = Map.Ins.GetRandomLevel(usa.currLevel);
+                userData.currLevel = Map.Ins.GetRandomLevel(userData.currLevel);
             }
         }
     }
@@ -308,10 +306,10 @@ public class ResultBView : ResultBaseView
         yield return new WaitForSeconds(0.3f);
         AdsManager.ShowInterstitialAds(AdsManager.EInserType.LevelWin);
     }
-    private IEnumerator DelaySkin(object skinId)
+    private IEnumerator DelaySkin(object skinItem)
     {
         yield return new WaitForSeconds(1.3f);
-        UIManager.OpenWindow<ChangeSkinView>(-1, null, skinId);
+        UIManager.OpenWindow<ChangeSkinView>(-1, null, skinItem);
     }
     //结束游戏
     private void OnFinish(GameObject go)
@@ -330,14 +328,14 @@ public class ResultBView : ResultBaseView
             AdsManager.ShowInterstitialAds(AdsManager.EInserType.NextLevel);
         if (UserData.isBranchMap)  //支线图
         {    
-            UserData usa = UserData.Single;
-            StoriesItems.StoriesItem stormConif = UserData.currBranchTemplete;
+            UserData userData = UserData.Single;
+            StoriesItems.StoriesItem story = UserData.currBranchTemplete;
             MsgHandle.Instance.Dispatcher(Define.Msg.GAME_START_MT_TAG, UserData.GameStartType.BRANCH_NEXT);
-            int passlv = usa.GetBranchCurrLevel(stormConif);
-            if (passlv > stormConif.begin && stormConif.type == 1)
+            int passlv = userData.GetBranchCurrLevel(story);
+            if (passlv > story.begin && story.type == 1)
             {
-                bool isunlo = usa.CheckBranchLevelUnlokck(stormConif, passlv);
-                if (!isunlo)
+                bool isUnlock = userData.CheckBranchLevelUnlokck(story, passlv);
+                if (!isUnlock)
                 {
                     // Every ad outcome other than success clears isClick so Continue can be
                     // pressed again. The level is re-read inside the callback before unlocking.
@@ -345,8 +343,8 @@ public class ResultBView : ResultBaseView
                         if (succ)
                         {
                             UIManager.CloseAllWindows();
-                            int toUnlockBranchLevel = UserData.Single.GetBranchCurrLevel(stormConif);
-                            UserData.Single.UnlockBranch(stormConif, toUnlockBranchLevel);
+                            int toUnlockBranchLevel = UserData.Single.GetBranchCurrLevel(story);
+                            UserData.Single.UnlockBranch(story, toUnlockBranchLevel);
                             DeltaDNAEventHelper.TrackRewardedVideoEvent(API.DdnaLevelId, AdsManager.ERewardVideoType.Sidestory_NextLevel.ToString(), UserData.RewardType.SideStory.ToString(), 1);
                             API.LoadBranchLevel(true);
                             UserData.Single.SendGameStartMt(0);
@@ -367,7 +365,7 @@ public class ResultBView : ResultBaseView
                     API.LoadBranchLevel(true);
                     UserData.Single.SendGameStartMt(0);
                 }
-            } else if(usa.CheckBranchLevelUnlokck(stormConif, stormConif.begin))
+            } else if(userData.CheckBranchLevelUnlokck(story, story.begin))
             {
                 UIManager.CloseAllWindows();
                 API.LoadBranchLevel(true);

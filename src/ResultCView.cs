@@ -159,17 +159,15 @@ public class ResultCView : ResultBaseView
             }
 
             // Read after ResetBranch or PassBranch so it reflects the room just won.
-            int index = userData.GetBranchCurrLevel(currBranchTemplete);
+            int branchLevel = userData.GetBranchCurrLevel(currBranchTemplete);
 
             // Marks Continue with the video icon when the next branch level of a type 1 branch is
             // locked; OnContinue applies the same test to demand a rewarded ad.
-            if (index > currBranchTemplete.begin && currBranchTemplete.type == 1 && !userData.CheckBranchLevelUnlokck(currBranchTemplete, index))
+            if (branchLevel > currBranchTemplete.begin && currBranchTemplete.type == 1 && !userData.CheckBranchLevelUnlokck(currBranchTemplete, branchLevel))
             {
                 continueVedio.gameObject.SetActive(true);
             }
 
-            bool iscontain = userData.CheckIsOwn(skinData.key);
-            bool isFrist = userData.IsFristPassBranch(currBranchTemplete);
 
             // The chest is shown only while the branch gift is unowned and the branch has never
             // been fully passed before.
@@ -259,8 +257,8 @@ public class ResultCView : ResultBaseView
                 {
                     // Progress within the current group of three; for example maxUnlockLevel 1005
                     // gives (1005 - 1001) % 3 = 1, shown as 33%.
-                    int isNow = (userData.maxUnlockLevel - 1001) % 3;
-                    if (isNow == 0)
+                    int step = (userData.maxUnlockLevel - 1001) % 3;
+                    if (step == 0)
                     {
                         skinProgress.transform.parent.gameObject.SetActive(false);
                     }
@@ -268,8 +266,8 @@ public class ResultCView : ResultBaseView
                     {
                         // Steps of 0.33 and 33 never reach full; a remainder of 0 hides the bar
                         // instead.
-                        skinProgress.fillAmount = isNow * 0.33f;
-                        skinProgressTex.text = (isNow * 33) + "%";
+                        skinProgress.fillAmount = step * 0.33f;
+                        skinProgressTex.text = (step * 33) + "%";
                     }
                 }
                 else
@@ -358,10 +356,10 @@ public class ResultCView : ResultBaseView
         yield return new WaitForSeconds(0.3f);
         AdsManager.ShowInterstitialAds(AdsManager.EInserType.LevelWin);
     }
-    IEnumerator DelaySkin(object skinId)
+    IEnumerator DelaySkin(object skinItem)
     {
         yield return new WaitForSeconds(1.3f);
-        UIManager.OpenWindow<ChangeSkinView>(_onOpened: null, _param: skinId);
+        UIManager.OpenWindow<ChangeSkinView>(_onOpened: null, _param: skinItem);
     }
 
     private void OnFinish(GameObject go)
@@ -387,10 +385,10 @@ public class ResultCView : ResultBaseView
             // The start tag is dispatched before the unlock check, so it is sent even when the ad
             // is later declined.
             MsgHandle.Instance.Dispatcher(Define.Msg.GAME_START_MT_TAG, UserData.GameStartType.BRANCH_NEXT);
-            int index = userData.GetBranchCurrLevel(currBranchTemplete);
-            if (index > currBranchTemplete.begin && currBranchTemplete.type == 1)
+            int branchLevel = userData.GetBranchCurrLevel(currBranchTemplete);
+            if (branchLevel > currBranchTemplete.begin && currBranchTemplete.type == 1)
             {
-                bool isUnlock = userData.CheckBranchLevelUnlokck(currBranchTemplete, index);
+                bool isUnlock = userData.CheckBranchLevelUnlokck(currBranchTemplete, branchLevel);
                 if (!isUnlock)
                 {
                     // Every failure or cancel path clears isClick so the player can try Continue
@@ -445,10 +443,10 @@ public class ResultCView : ResultBaseView
             for (int i = 0; i < items.Count; i++)
             {
                 var item = items[i];
-                int index = userData.GetBranchCurrLevel(item);
+                int branchLevel = userData.GetBranchCurrLevel(item);
                 // Prefers locked type 1 branches never fully passed; the loop below falls back to
                 // any locked branch.
-                if (item.type == 1 && !userData.CheckBranchLevelUnlokck(item, index) && !userData.IsFristPassBranch(item))
+                if (item.type == 1 && !userData.CheckBranchLevelUnlokck(item, branchLevel) && !userData.IsFristPassBranch(item))
                 {
                     branchItems.Add(item);
                 }
@@ -459,8 +457,8 @@ public class ResultCView : ResultBaseView
                 for (int i = 0; i < items.Count; i++)
                 {
                     var item = items[i];
-                    int index = userData.GetBranchCurrLevel(item);
-                    if (item.type == 1 && !userData.CheckBranchLevelUnlokck(item, index))
+                    int branchLevel = userData.GetBranchCurrLevel(item);
+                    if (item.type == 1 && !userData.CheckBranchLevelUnlokck(item, branchLevel))
                     {
                         branchItems.Add(item);
                     }

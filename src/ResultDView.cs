@@ -144,8 +144,6 @@ public partial class ResultDView : ResultBaseView
                     continueVedio.gameObject.SetActive(true);
                 }
 
-            bool isOwn = user.CheckIsOwn(itemConfig.key);
-            bool frist = user.IsFristPassBranch(branch);
             // The gift box only shows for a side story whose gift is not yet owned and which has
             // not been passed before. The flag is set inside the branch below, so a replay of a
             // finished story falls through to the girl image.
@@ -338,10 +336,10 @@ public partial class ResultDView : ResultBaseView
         AdsManager.ShowInterstitialAds(AdsManager.EInserType.LevelWin);
     }
 
-    private IEnumerator DelaySkin(object skinId)
+    private IEnumerator DelaySkin(object skinItem)
     {
         yield return new WaitForSeconds(1.3f);
-        UIManager.OpenWindow<ChangeSkinView>(-1, null, skinId);
+        UIManager.OpenWindow<ChangeSkinView>(-1, null, skinItem);
     }
 
     private void OnFinish(GameObject go)
@@ -431,12 +429,12 @@ public partial class ResultDView : ResultBaseView
         else
         {
             //下一关
-            List<StoriesItem> currMap = Conf.storiesItems.list;
+            List<StoriesItem> stories = Conf.storiesItems.list;
             List<StoriesItem> temList = new List<StoriesItem>();
             UserData user = UserData.Single;
-            for (int i = 0; i < currMap.Count; i++)
+            for (int i = 0; i < stories.Count; i++)
             {
-                StoriesItem item = currMap[i];
+                StoriesItem item = stories[i];
                 int currLevel = user.GetBranchCurrLevel(item);
                 // 支线最终状态: 未激活 未解锁 已解锁
                 if (item.type == 1 && !user.CheckBranchLevelUnlokck(item, currLevel) && !user.IsFristPassBranch(item))
@@ -446,9 +444,9 @@ public partial class ResultDView : ResultBaseView
             // again regardless of first-pass state.
             if (temList.Count <= 0)
             {
-                for (int i = 0; i < currMap.Count; i++)
+                for (int i = 0; i < stories.Count; i++)
                 {
-                    StoriesItem item = currMap[i];
+                    StoriesItem item = stories[i];
                     int currLevel = user.GetBranchCurrLevel(item);
                     if (item.type == 1 && !user.CheckBranchLevelUnlokck(item, currLevel))
                         temList.Add(item);

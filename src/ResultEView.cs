@@ -99,7 +99,7 @@ public class ResultEView: ResultBaseView
         else
         {
             UserData.isLevelGetSkin = false;
-            int currRoomId = data.currLevel;
+            int currLevel = data.currLevel;
             // With the old interstitial placement the ad plays shortly after the win. With the new
             // one (value 1) it plays on Continue or Replay instead.
             if (data.isCheckIns && Define.interstitial_newPlacement == 0)
@@ -111,7 +111,7 @@ public class ResultEView: ResultBaseView
             // Every third main level from 1000 (1000, 1003, 1006 and so on) completes an outfit,
             // but only on a first pass with an active item. The box animation then opens
             // ChangeSkinView and the buttons are not shown here.
-            if ((currRoomId - 1000) % 3 == 0 && data.IsFirstPass(currRoomId) && actived)
+            if ((currLevel - 1000) % 3 == 0 && data.IsFirstPass(currLevel) && actived)
             {
                 var it = data.GetActiveItem();
 
@@ -242,10 +242,10 @@ public class ResultEView: ResultBaseView
         AdsManager.ShowInterstitialAds(AdsManager.EInserType.LevelWin);
     }
 
-    private IEnumerator DelaySkin(object skinId)
+    private IEnumerator DelaySkin(object skinItem)
     {
         yield return new WaitForSeconds(1.3f);
-        UIManager.OpenWindow<ChangeSkinView>(-1, null, skinId);
+        UIManager.OpenWindow<ChangeSkinView>(-1, null, skinItem);
     }
 
     void OnFinish(GameObject go)
