@@ -50,14 +50,14 @@ public class DecorationChange : MonoBehaviour
         float adaptiveXScale = targetResolution / sourceResolution;
         if (adaptiveXScale > 1f)
         {
-            Transform left = DecorationRendererDic["sofa"].transform;
-            left.localPosition = new Vector3(left.localPosition.x * adaptiveXScale, left.localPosition.y, left.localPosition.z);
+            Transform sofa = DecorationRendererDic["sofa"].transform;
+            sofa.localPosition = new Vector3(sofa.localPosition.x * adaptiveXScale, sofa.localPosition.y, sofa.localPosition.z);
 
             Transform light = DecorationRendererDic["light"].transform;
             light.localPosition = new Vector3(light.localPosition.x * adaptiveXScale, light.localPosition.y, light.localPosition.z);
 
-            Transform desk = DecorationRendererDic["table"].transform;
-            desk.localPosition = new Vector3(desk.localPosition.x * adaptiveXScale, desk.localPosition.y, desk.localPosition.z);
+            Transform table = DecorationRendererDic["table"].transform;
+            table.localPosition = new Vector3(table.localPosition.x * adaptiveXScale, table.localPosition.y, table.localPosition.z);
         }
     }
 
@@ -96,23 +96,23 @@ public class DecorationChange : MonoBehaviour
     /// 切换装饰
     /// </summary>
     /// <param name="index">索引</param>
-    /// <param name="itemNames">物品名称</param>
-    public void ChangeDecorationBySelect(int index, string itemNames)
+    /// <param name="itemName">物品名称</param>
+    public void ChangeDecorationBySelect(int index, string itemName)
     {
         // Index is written after a literal "0", so 1 gives "curtain_01" while 12 gives
         // "curtain_012".
-        string imgPath = string.Format("decorations/{0}/{1}_0{2}", itemNames, itemNames, index);//decorations/curtain/curtain_01
+        string imgPath = string.Format("decorations/{0}/{1}_0{2}", itemName, itemName, index);//decorations/curtain/curtain_01
 
         Sprite sprite = Resources.Load<Sprite>(imgPath);
         if (null != sprite)
         {
-            if (DecorationRendererDic.ContainsKey(itemNames))
+            if (DecorationRendererDic.ContainsKey(itemName))
             {
-                SpriteRenderer renderer = DecorationRendererDic[itemNames];
+                SpriteRenderer renderer = DecorationRendererDic[itemName];
 
                 // Only a freshly unlocked item plays the dissolve; the flag is removed afterwards
                 // so it plays once.
-                if (UserData.Single.unLockDress.ContainsKey(itemNames))
+                if (UserData.Single.unLockDress.ContainsKey(itemName))
                 {
                     if (coroutine != null)
                     {
@@ -132,7 +132,7 @@ public class DecorationChange : MonoBehaviour
                         renderer.bounds.center - Vector3.up * size.y * 0.5f,
                         Vector3.one * size.x / 5, 3f, null);
                     coroutine = StartCoroutine(Up(effect.transform, size.y, renderer.material));
-                    UserData.Single.unLockDress.Remove(itemNames);
+                    UserData.Single.unLockDress.Remove(itemName);
                 }
                 else
                 {

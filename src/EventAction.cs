@@ -21,11 +21,11 @@ public class EventAction : MonoBehaviour
     public bool isMosaic = false;
     private float mosaicVal;
 
-    private SpriteRenderer sprite;
+    private SpriteRenderer spriteRenderer;
 
     void Awake()
     {
-        sprite = GetComponent<SpriteRenderer>();
+        spriteRenderer = GetComponent<SpriteRenderer>();
 
         // Shows the first image and object straight away, which leaves both indices at 1.
         ImgHandle();
@@ -40,7 +40,7 @@ public class EventAction : MonoBehaviour
         trsIndex = 0;
         TrsHandle();
         mosaicVal = 0;
-        sprite.material.SetFloat("_slider", 0);
+        spriteRenderer.material.SetFloat("_slider", 0);
     }
 
     private int imgMarkIndex;
@@ -61,7 +61,7 @@ public class EventAction : MonoBehaviour
         mosaicVal = 0;
         ImgHandle();
         TrsHandle();
-        sprite.material.SetFloat("_slider", 0);
+        spriteRenderer.material.SetFloat("_slider", 0);
     }
 
     public void PlayAction()
@@ -83,7 +83,7 @@ public class EventAction : MonoBehaviour
             return;
         }
 
-        sprite.sprite = imgList[imgIndex];
+        spriteRenderer.sprite = imgList[imgIndex];
         imgIndex++;
 
         if (imgIndex > imgList.Count-1 && isImgLoop)
@@ -139,7 +139,7 @@ public class EventAction : MonoBehaviour
         {
             i--;
             yield return null;
-            sprite.material.SetFloat("_slider", 1 - i * 1f / 50);
+            spriteRenderer.material.SetFloat("_slider", 1 - i * 1f / 50);
         }
     }
 }

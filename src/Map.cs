@@ -80,14 +80,13 @@ public class Map : MonoBehaviour
             }
             else
             {
-                string sce = string.Format("Room/Stage{0}", _loadingLevel);
                 // Bundle-backed levels must first pass the availability check; on failure the
                 // callback receives null rather than a transform.
                 CheckAndLoadRes(_loadingLevel, (succ) =>
                 {
                     if (succ)
                     {
-                        LoadResour(_loadingLevel, isPlayLogic, (t) =>
+                        LoadLevelRes(_loadingLevel, isPlayLogic, (t) =>
                         {
                             Transform tra = Instanse(t.gameObject, tempJd, _loadingLevel, isPlayLogic);
                             if (callback != null)
@@ -95,9 +94,9 @@ public class Map : MonoBehaviour
                                 callback(tra);
                             }
                         });
-                        // This runs right after LoadResour is requested, so it can run before an
+                        // This runs right after LoadLevelRes is requested, so it can run before an
                         // asynchronous load has finished.
-                        RreeAssetBundle(_loadingLevel);
+                        FreeAssetBundles(_loadingLevel);
                     }
                     else
                     {
@@ -119,7 +118,7 @@ public class Map : MonoBehaviour
             selectIcons = go.GetComponent<RelationRes>().selectIcons;
             go.parent = sceneRoot;
             currRoomId = roomId;
-            if (isPlayLogic == true)
+            if (isPlayLogic)
             {
                 // A zero delay pushes RunAction past this call, after the new scene children have
                 // run Awake.
@@ -219,7 +218,7 @@ public class Map : MonoBehaviour
     /// Built-in levels return at once; otherwise the stage prefab "Stage{level}" is loaded from the
     /// downloaded bundle.
     /// </summary>
-    private void LoadResour(int level,bool isPlayLogic, UnityAction<Transform> callback)
+    private void LoadLevelRes(int level,bool isPlayLogic, UnityAction<Transform> callback)
     {
         GameObject go = ResManager.LoadBuiltInLevel(level);
         if (go != null)
@@ -304,7 +303,7 @@ public class Map : MonoBehaviour
         currRoomId = level;
         // The action map is loaded from this level's config before any action runs.
         ActionMap.Load(jd.ToJson());
-        if (isPlayLogic == true)
+        if (isPlayLogic)
         {
             StaticUtils.DelayToDo(this, 0f, () =>
             {
@@ -325,15 +324,14 @@ public class Map : MonoBehaviour
     /// 释放资源
     /// </summary>
     /// <param name="currLevel"></param>
-    private void RreeAssetBundle(int currLevel)
+    private void FreeAssetBundles(int currLevel)
     {
-        // Bundles outside the window curr ± reserver are freed, e.g. with curr 1020 and reserver
-        // 3, only 1017 to 1023 stay loaded. Main levels below 1006 are never freed here.
-        int curr = currLevel;
-        int reserver = WebApi.GetMinStageReserver();
+        // Bundles outside the window currLevel ± reserve are freed, e.g. with currLevel 1020 and
+        // reserve 3, only 1017 to 1023 stay loaded. Main levels below 1006 are never freed here.
+        int reserve = WebApi.GetMinStageReserver();
         for (int i = 1006; i <= UserData.Single.maxLevelCnt + 1000; i++)
         {
-            if (i < curr - reserver || i > curr + reserver)
+            if (i < currLevel - reserve || i > currLevel + reserve)
             {
                 ResManager.FreeLoadRes(i);
             }
@@ -343,7 +341,7 @@ public class Map : MonoBehaviour
         // level is a main level far away.
         for (int i = 2001; i <= 2012; i++)
         {
-            if (i < curr - reserver || i > curr + reserver)
+            if (i < currLevel - reserve || i > currLevel + reserve)
             {
                 ResManager.FreeLoadRes(i);
             }
@@ -361,28 +359,28 @@ public class Map : MonoBehaviour
         List<LevelItems.LevelItem> levels = Conf.levelItems.list;
 
         //移除普通关卡的可能性
-        List<LevelItems.LevelItem> normals = new List<LevelItems.LevelItem>();
-        bool hasNormPass = false;
+        List<LevelItems.LevelItem> loseLevels = new List<LevelItems.LevelItem>();
+        bool hasLosePass = false;
         for (int i = 0; i < levels.Count; i++)
         {
             level = levels[i];
             if (level.storyType == 2)
             {
-                if (currLevelId < level.key || hasNormPass)
+                if (currLevelId < level.key || hasLosePass)
                 {
-                    normals.Add(level);
+                    loseLevels.Add(level);
                     continue;
                 }
             }
             if (level.storyType == 2 && currLevelId >= level.key)
             {
-                hasNormPass = true;
+                hasLosePass = true;
             }
         }
 
         // The int upper bound is exclusive, so every candidate can be picked; with two or more
         // lose-story levels in the table the list is never empty.
-        return normals[UnityEngine.Random.Range(0, normals.Count)].key;
+        return loseLevels[UnityEngine.Random.Range(0, loseLevels.Count)].key;
     }
 
     /// <summary>

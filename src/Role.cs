@@ -39,8 +39,8 @@ public class Role : MonoBehaviour
     private Vector3 initScale = Vector3.zero;
     private List<int> loopSounds = new List<int>();
     private List<int> unloopSounds = new List<int>();
-    private Vector3 offser = Vector3.zero;
-    private Vector3 space = Vector3.zero;
+    private Vector3 offset = Vector3.zero;
+    private Vector3 cameraOffset = Vector3.zero;
     private Vector3 cameraPos;
     private float initRateOverTime = -99f;
     private RelifeData markItem;
@@ -103,17 +103,17 @@ public class Role : MonoBehaviour
             }
             else
             {
-                offser = speed * Time.deltaTime;
+                offset = speed * Time.deltaTime;
 
                 if (cameraMoveScale.x != 0 || cameraMoveScale.y != 0)///如果相机移动
                 {
-                    space.x = offser.x * cameraMoveScale.x;
-                    space.y = offser.y * cameraMoveScale.y;
+                    cameraOffset.x = offset.x * cameraMoveScale.x;
+                    cameraOffset.y = offset.y * cameraMoveScale.y;
 
-                    MapCamera.Ins.Follow(space);
+                    MapCamera.Ins.Follow(cameraOffset);
                 }
 
-                trs.localPosition += offser;
+                trs.localPosition += offset;
             }
 
             // When the timer expires, chained actions fire first and then the destroy behaviour is
@@ -151,14 +151,14 @@ public class Role : MonoBehaviour
         {
             ani = GetComponent<Animator>();
         }
-        StartCoroutine(Acion(action));
+        StartCoroutine(RunAction(action));
     }
 
     /// <summary>
     /// Applies one scripted step after its delay: it switches the animator layer and bool, plays
     /// audio, then sets the movement and camera parameters.
     /// </summary>
-    private IEnumerator Acion(RoleAction action)
+    private IEnumerator RunAction(RoleAction action)
     {
         yield return new WaitForSeconds(action.de);
         if (null != ani)

@@ -5,28 +5,28 @@ using UnityEngine;
 /// 360 units.
 /// </summary>
 public class Roll : MonoBehaviour {
-    private Transform[] ts;
+    private Transform[] children;
     public float speed = 3f;
-    private Vector3 deta = new Vector3(1f,0f,0f);
+    private Vector3 direction = new Vector3(1f,0f,0f);
     private Vector3 space = new Vector3(360f, 0, 0);
 	// Use this for initialization
 	void Start () {
-        ts = new Transform[transform.childCount];
+        children = new Transform[transform.childCount];
         for (int i = 0; i < transform.childCount; i++)
         {
-            ts[i] = transform.GetChild(i);
+            children[i] = transform.GetChild(i);
         }
 	}
 	
 	// Update is called once per frame
 	void Update () {
-		for(int i = 0; i < ts.Length; i++)
+		for(int i = 0; i < children.Length; i++)
         {
-            ts[i].localPosition -= deta * Time.deltaTime * speed;
+            children[i].localPosition -= direction * Time.deltaTime * speed;
 
-            if(ts[i].localPosition.x <  -200f)
+            if(children[i].localPosition.x <  -200f)
             {
-                ts[i].localPosition += space;
+                children[i].localPosition += space;
             }
 
         }

@@ -90,7 +90,6 @@ public class SpineAttachmentChange : MonoBehaviour
             }
         }
 
-        Material material = null;
         if (m_slotDict.ContainsKey(slot.Data.Name))
         {
             // The old material is destroyed before the new one takes its place.

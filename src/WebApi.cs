@@ -82,13 +82,13 @@ public class WebApi : MonoBehaviour
     /// <returns></returns>
     public static string GetPackageName()
     {
-        string[] strArr = Constant.Get().PackageName.Split('.');
-        string pversion = string.Empty;
-        for (int i = 0; i < strArr.Length;i++)
+        string[] parts = Constant.Get().PackageName.Split('.');
+        string packageName = string.Empty;
+        for (int i = 0; i < parts.Length;i++)
         {
             if (i==0)
             {
-                pversion += strArr[i];
+                packageName += parts[i];
             }
             else if (i >2)
             {
@@ -96,11 +96,11 @@ public class WebApi : MonoBehaviour
             }
             else
             {
-                pversion += ("."+strArr[i]);
+                packageName += ("."+parts[i]);
             }
         }
 
-        return pversion ;
+        return packageName ;
     }
 
     IEnumerator Post(string url, byte[] data)
@@ -262,26 +262,22 @@ public class WebApi : MonoBehaviour
 
     public static int GetDownloadStageCount()
     {
-        int num = GameSetting.GetConfig_Int(WebApi.download_stage_count, 3);
-        return num;
+        return GameSetting.GetConfig_Int(WebApi.download_stage_count, 3);
     }
 
     public static int GetMinStageReserver()
     {
-        int num = GameSetting.GetConfig_Int(WebApi.min_stage_reserve, 3);
-        return num;
+        return GameSetting.GetConfig_Int(WebApi.min_stage_reserve, 3);
     }
 
     public static int GetVersionType()
     {
-        int num = GameSetting.GetConfig_Int(WebApi.versionType, 0);
-        return num;
+        return GameSetting.GetConfig_Int(WebApi.versionType, 0);
     }
 
     public static int GetVersionUpType()
     {
-        int num = GameSetting.GetConfig_Int(WebApi.forced, 0);
-        return num;
+        return GameSetting.GetConfig_Int(WebApi.forced, 0);
     }
 
     public static string GetDownAppURL()
