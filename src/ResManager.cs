@@ -198,17 +198,17 @@ public class ResManager : MonoBehaviour
         string md5 = item.config.resources[0].md5;
 
         #region 检测是否下载
-        string MD5 = ResItem.GetMD5(item.config.id);
-        if (IsLoaded(MD5))
+        string savedMd5 = ResItem.GetMD5(item.config.id);
+        if (IsLoaded(savedMd5))
         {
-            if (MD5 == md5)
+            if (savedMd5 == md5)
             {
                 NeedLoad = false;
             }
             else
             {
                 NeedLoad = true;
-                File.Delete(GetResPath(MD5));
+                File.Delete(GetResPath(savedMd5));
             }
         }
         else
@@ -303,8 +303,8 @@ public class ResManager : MonoBehaviour
         {
             return null;
         }
-        int ReserveID = WebApi.GetMinStageReserver();
-        if (MaxBuiltInLevelID - id <= ReserveID)
+        int reserve = WebApi.GetMinStageReserver();
+        if (MaxBuiltInLevelID - id <= reserve)
         {
             LoadNextIDRes(MaxBuiltInLevelID, LoadResType.Main, BranchCode.None);
         }
@@ -391,9 +391,9 @@ public class ResManager : MonoBehaviour
         Debug.Log("LoadRes...........................下载！！:" + path);
         using (UnityWebRequest request = UnityWebRequest.Get(path))
         {
-            var mm = request.SendWebRequest();
+            var operation = request.SendWebRequest();
 
-            while (mm.isDone == false)
+            while (operation.isDone == false)
             {
                 if (item.LoadingCall.Count > 0)
                 {
@@ -545,7 +545,7 @@ public class ResManager : MonoBehaviour
     public static bool CheakAndLoad(int id, bool CheakLoadNext, LoadResType loadType, BranchCode BranchCode = BranchCode.None
         , System.Action<int, AssetBundle> SuccessCall = null, System.Action<float> LoadingCall = null, System.Action<FailedType> FailedCall = null, bool IsDestroy = true)
     {
-        bool NeedLoad = false;//判断下载
+        bool isLoaded = false;//判断下载
         LevelConfig config = WebApi.GetLevelConfig(id, loadType, BranchCode);   
         if (config == null || config.resources.Count == 0 || !IsValidResName(config.resources[0].md5))
         {
@@ -574,14 +574,14 @@ public class ResManager : MonoBehaviour
         #endregion
 
         //检测是否下载     
-        NeedLoad = File.Exists(GetResPath(config.resources[0].md5));
-        if (!NeedLoad)
+        isLoaded = File.Exists(GetResPath(config.resources[0].md5));
+        if (!isLoaded)
         {
             LoadRes(id, CheakLoadNext, loadType, BranchCode
             , SuccessCall, LoadingCall, FailedCall, IsDestroy);
         }
 
-        return NeedLoad;
+        return isLoaded;
     }
 
 

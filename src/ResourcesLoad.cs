@@ -30,14 +30,14 @@ public class ResourcesLoad : MonoBehaviour
     private static string url = string.Empty;
 
     private static string platform = string.Empty;
-    public static void Init(string u)
+    public static void Init(string serverUrl)
     {
-        url = u;
+        url = serverUrl;
         new GameObject("-ResManager-").AddComponent<ResourcesLoad>();
     }
 
     bool isVersionCheckOk = false;
-    bool isLoadine = false;
+    bool isLoading = false;
     void Awake()
     {
         DontDestroyOnLoad(this.gameObject);
@@ -140,7 +140,7 @@ public class ResourcesLoad : MonoBehaviour
             }
             else
             {
-                if (isLoadine)
+                if (isLoading)
                 {
                     ServerloadList.Enqueue(new ResLoad(path, call,proCall,failCall));
                 }
@@ -176,7 +176,7 @@ public class ResourcesLoad : MonoBehaviour
         }
         else
         {
-            if (isLoadine)
+            if (isLoading)
             {
                 ServerloadList.Enqueue(new ResLoad(path, call, proCall, failCall));
             }
@@ -195,9 +195,8 @@ public class ResourcesLoad : MonoBehaviour
     IEnumerator LoadResFromServer(string relativePath, UnityAction<DownloadHandler> call, UnityAction<float> proCall = null, UnityAction<string> failCall = null)
     {
         string serverPath = string.Format("{0}{1}/{2}", url, platform, relativePath);
-        string localPath = string.Format("{0}{1}", API.DataPath, relativePath);
         Debug.Log("loadResources........................ 开始下载！" + serverPath + ":::" + Time.realtimeSinceStartup);
-        isLoadine = true;
+        isLoading = true;
 
         UnityWebRequest uwr = UnityWebRequest.Get(serverPath);
         uwr.timeout = 10;
@@ -221,7 +220,7 @@ public class ResourcesLoad : MonoBehaviour
                 failCall(uwr.error);
 
             Debug.Log("=============load error==============" + uwr.error);
-            isLoadine = false;
+            isLoading = false;
             uwr.Dispose();
             LoadNextRes();
             yield break;
@@ -231,7 +230,7 @@ public class ResourcesLoad : MonoBehaviour
             proCall(1);
 
         Debug.Log("loadResources........................ 下载完成！" + Time.realtimeSinceStartup);
-        isLoadine = false;
+        isLoading = false;
 
         if (call != null) call(uwr.downloadHandler);
         uwr.Dispose();

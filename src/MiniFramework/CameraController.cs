@@ -132,11 +132,11 @@ namespace MiniFramework
 
             // Viewport corners (0,0) and (1,1) are cast onto the z = 0 plane to record the visible
             // world rectangle that Adatp later fits to.
-            Ray rayMiNi = _myCamera.ViewportPointToRay(new Vector3(0, 0, 0));
-            _saveCd.miP = Util.GetIntersectWithLineAndPlane(rayMiNi.GetPoint(0), rayMiNi.direction, Vector3.forward, Vector3.zero);
+            Ray rayMin = _myCamera.ViewportPointToRay(new Vector3(0, 0, 0));
+            _saveCd.miP = Util.GetIntersectWithLineAndPlane(rayMin.GetPoint(0), rayMin.direction, Vector3.forward, Vector3.zero);
 
-            Ray rayMaxi = _myCamera.ViewportPointToRay(new Vector3(1, 1, 0));
-            _saveCd.maP = Util.GetIntersectWithLineAndPlane(rayMaxi.GetPoint(0), rayMaxi.direction, Vector3.forward, Vector3.zero); ;
+            Ray rayMax = _myCamera.ViewportPointToRay(new Vector3(1, 1, 0));
+            _saveCd.maP = Util.GetIntersectWithLineAndPlane(rayMax.GetPoint(0), rayMax.direction, Vector3.forward, Vector3.zero);
 
 			return JsonUtility.ToJson(_saveCd, true);
 
@@ -257,17 +257,17 @@ namespace MiniFramework
                 {
                     dir = Vector3.forward + Vector3.right * tanHFOV * aspect;
                     hitPos = Util.GetIntersectWithLineAndPlane(_cd.maP, dir, Vector3.right, Vector3.zero);
-                    transform.localPosition = new Vector3(oldP.x, oldP.y + offet, hitPos.z);
+                    transform.localPosition = new Vector3(oldP.x, oldP.y + offset, hitPos.z);
                 }
                 else
                 {
                     dir = Vector3.forward + Vector3.up * tanHFOV;
                     hitPos = Util.GetIntersectWithLineAndPlane(_cd.miP, dir, Vector3.up, Vector3.zero);
-                    transform.localPosition = new Vector3(oldP.x, oldP.y + offet, -Mathf.Abs(hitPos.z));
+                    transform.localPosition = new Vector3(oldP.x, oldP.y + offset, -Mathf.Abs(hitPos.z));
                 }
             }
         }
 
-        static readonly float offet = -0.2f;
+        static readonly float offset = -0.2f;
     }
 }

@@ -63,7 +63,7 @@ namespace MiniFramework.Editor
         {
             Transform trs = GameObject.Instantiate(renderPrefab);
             trs.parent = transform;
-            trs.localPosition = detlaVec * (posIndex++);
+            trs.localPosition = deltaVec * (posIndex++);
             trs.localScale = Vector3.one;
             // Named after the incremented index, so the first rig is called "1".
             trs.name = posIndex.ToString();
@@ -84,6 +84,6 @@ namespace MiniFramework.Editor
             posIndex = 0;
         }
 
-        Vector3 detlaVec = new Vector3(1000, 0, 0);
+        Vector3 deltaVec = new Vector3(1000, 0, 0);
     }
 }
