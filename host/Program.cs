@@ -23,12 +23,11 @@ public static class Host
     {
         foreach (var scene in new[] { "Start", "DressScene", "GameScene" })
         {
-            string name = scene;
-            SceneManager.Register(name, () =>
+            SceneManager.Register(scene, () =>
             {
-                foreach (var file in Directory.GetFiles(Path.Combine(Resources.Root, "Scenes", name), "*.prefab").OrderBy(f => f))
+                foreach (var file in Directory.GetFiles(Path.Combine(Resources.Root, "Scenes", scene), "*.prefab").OrderBy(f => f))
                 {
-                    GameObject prefab = Resources.Load<GameObject>("Scenes/" + name + "/" + Path.GetFileNameWithoutExtension(file));
+                    GameObject prefab = Resources.Load<GameObject>("Scenes/" + scene + "/" + Path.GetFileNameWithoutExtension(file));
                     UnityEngine.Object.Instantiate(prefab).name = prefab.name;
                 }
             });
@@ -100,7 +99,7 @@ public static class Host
     }
 
     /// <summary>A child's step in a path: its name, and its index when a sibling has the same name.</summary>
-    static string Step(Transform parent, int i)
+    static string PathSegment(Transform parent, int i)
     {
         string name = parent.GetChild(i).name;
         return Enumerable.Range(0, parent.childCount).Count(j => parent.GetChild(j).name == name) > 1 ? name + "#" + i : name;
@@ -122,7 +121,7 @@ public static class Host
                 continue;
             }
             sb.Append("[").Append(w.name).Append("]\n");
-            Describe(w, root.name + "/" + Step(root, i), sb);
+            Describe(w, root.name + "/" + PathSegment(root, i), sb);
         }
         foreach (Role r in UnityEngine.Object.FindObjectsOfType<Role>())
         {
@@ -158,7 +157,7 @@ public static class Host
             Transform c = t.GetChild(i);
             if (c.gameObject.activeSelf)
             {
-                Describe(c, path + "/" + Step(t, i), sb);
+                Describe(c, path + "/" + PathSegment(t, i), sb);
             }
         }
     }

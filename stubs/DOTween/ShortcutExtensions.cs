@@ -73,7 +73,7 @@ namespace DG.Tweening
                     if (t < 1 && k != step)
                     {
                         step = k;
-                        off = new Vector3(strength.x * R(rnd), strength.y * R(rnd), strength.z * R(rnd)) * (1 - t);
+                        off = new Vector3(strength.x * RandomSigned(rnd), strength.y * RandomSigned(rnd), strength.z * RandomSigned(rnd)) * (1 - t);
                     }
                     tr.localPosition = t < 1 ? s + off : s;
                 };
@@ -84,6 +84,6 @@ namespace DG.Tweening
 
         static float Short(float d) { d %= 360; return d > 180 ? d - 360 : d < -180 ? d + 360 : d; }
 
-        static float R(System.Random rnd) { return (float)(rnd.NextDouble() * 2 - 1); }
+        static float RandomSigned(System.Random rnd) { return (float)(rnd.NextDouble() * 2 - 1); }
     }
 }

@@ -102,13 +102,12 @@ namespace GameServer
         /// </summary>
         string GetConf()
         {
-            var ids = BundleIds().Where(i => i < 10000);
             var conf = new Dictionary<string, object>
             {
                 ["cversion"] = 1,
                 ["general"] = new { download_stage_count = 3, min_stage_reserve = 3 },
                 ["version"] = new { type = int.Parse(Env("GAMESERVER_VERSION_TYPE", "0")), forced = int.Parse(Env("GAMESERVER_VERSION_FORCED", "0")), url = ServerUrl + "/app" },
-                ["stages"] = new { main = ids.Select(Entry).ToArray() },
+                ["stages"] = new { main = BundleIds().Where(i => i < 10000).Select(Entry).ToArray() },
                 ["ui"] = new { main = BundleIds().Where(i => i >= 10000).Select(Entry).ToArray() },
             };
             return JsonSerializer.Serialize(new { rt = 0, cversion = 1, conf });

@@ -85,7 +85,7 @@ namespace UnityEngine
         static string loadedFrom;
 
         static string FilePath { get { return Path.Combine(Application.persistentDataPath, "playerprefs.json"); } }
-        static Store S
+        static Store Current
         {
             get
             {
@@ -99,16 +99,16 @@ namespace UnityEngine
         }
         internal static void Forget() { store = null; }
 
-        public static int GetInt(string key, int defaultValue = 0) { return S.ints.TryGetValue(key, out var v) ? v : defaultValue; }
-        public static string GetString(string key, string defaultValue = "") { return S.strings.TryGetValue(key, out var v) ? v : defaultValue; }
-        public static void SetInt(string key, int value) { Remove(key); S.ints[key] = value; Save(); }
-        public static void SetString(string key, string value) { Remove(key); S.strings[key] = value; Save(); }
-        static void Remove(string key) { S.ints.Remove(key); S.strings.Remove(key); }
+        public static int GetInt(string key, int defaultValue = 0) { return Current.ints.TryGetValue(key, out var v) ? v : defaultValue; }
+        public static string GetString(string key, string defaultValue = "") { return Current.strings.TryGetValue(key, out var v) ? v : defaultValue; }
+        public static void SetInt(string key, int value) { Remove(key); Current.ints[key] = value; Save(); }
+        public static void SetString(string key, string value) { Remove(key); Current.strings[key] = value; Save(); }
+        static void Remove(string key) { Current.ints.Remove(key); Current.strings.Remove(key); }
 
         public static void Save()
         {
             Directory.CreateDirectory(Application.persistentDataPath);
-            File.WriteAllText(FilePath, JsonSerializer.Serialize(S));
+            File.WriteAllText(FilePath, JsonSerializer.Serialize(Current));
         }
     }
 

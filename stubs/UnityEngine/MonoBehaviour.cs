@@ -41,9 +41,9 @@ namespace UnityEngine
         public void StopCoroutine(string methodName) { EngineLoop.StopCoroutines(this, c => c.name == methodName); }
         public void StopAllCoroutines() { EngineLoop.StopCoroutines(this, c => true); }
 
-        public void Invoke(string methodName, float time) { EngineLoop.invokes.Add(new EngineLoop.InvokeItem { b = this, name = methodName, at = Time.time + time, rate = -1 }); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineLoop.invokes.Add(new EngineLoop.InvokeItem { b = this, name = methodName, at = Time.time + time, rate = repeatRate }); }
-        public void CancelInvoke(string methodName) { EngineLoop.invokes.RemoveAll(i => i.b == (object)this && i.name == methodName); }
+        public void Invoke(string methodName, float time) { EngineLoop.invokes.Add(new EngineLoop.InvokeItem { target = this, name = methodName, at = Time.time + time, rate = -1 }); }
+        public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineLoop.invokes.Add(new EngineLoop.InvokeItem { target = this, name = methodName, at = Time.time + time, rate = repeatRate }); }
+        public void CancelInvoke(string methodName) { EngineLoop.invokes.RemoveAll(i => i.target == (object)this && i.name == methodName); }
     }
 
     public sealed class WaitForEndOfFrame { }
@@ -129,7 +129,7 @@ namespace UnityEngine
     /// </summary>
     public static class EngineLoop
     {
-        internal class InvokeItem { public MonoBehaviour b; public string name; public float at, rate; }
+        internal class InvokeItem { public MonoBehaviour target; public string name; public float at, rate; }
 
         // Made on first use, so a reset of static fields leaves a working, empty engine.
         static List<GameObject> objs;
@@ -172,8 +172,8 @@ namespace UnityEngine
             {
                 if (i.at > Time.time + 1e-4f || !invokes.Contains(i)) continue;
                 if (i.rate > 0) i.at += i.rate; else invokes.Remove(i);
-                if (i.b.destroyed) { invokes.Remove(i); continue; }
-                Call(i.b, i.name);
+                if (i.target.destroyed) { invokes.Remove(i); continue; }
+                Call(i.target, i.name);
             }
             RunCoroutines(false);
             foreach (var b in behaviours.ToArray())
@@ -336,7 +336,7 @@ namespace UnityEngine
             if (b.destroyed) return;
             if (b.enableCalled) { b.enableCalled = false; Call(b, "OnDisable"); }
             StopCoroutines(b, c => true);
-            invokes.RemoveAll(i => i.b == (object)b);
+            invokes.RemoveAll(i => i.target == (object)b);
             if (b.awakened) Call(b, "OnDestroy");
             b.destroyed = true;
             behaviours.Remove(b);

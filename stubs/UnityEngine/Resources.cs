@@ -59,7 +59,7 @@ namespace UnityEngine
             var ms = new MemoryStream();
             ms.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
             var ihdr = new byte[13];
-            Be(ihdr, 0, w); Be(ihdr, 4, h);
+            WriteBigEndian(ihdr, 0, w); WriteBigEndian(ihdr, 4, h);
             ihdr[8] = 8; ihdr[9] = 6;
             Chunk(ms, "IHDR", ihdr);
             var z = new MemoryStream();
@@ -72,11 +72,11 @@ namespace UnityEngine
             Chunk(ms, "IEND", new byte[0]);
             return ms.ToArray();
         }
-        static void Be(byte[] b, int i, int v) { b[i] = (byte)(v >> 24); b[i + 1] = (byte)(v >> 16); b[i + 2] = (byte)(v >> 8); b[i + 3] = (byte)v; }
+        static void WriteBigEndian(byte[] b, int i, int v) { b[i] = (byte)(v >> 24); b[i + 1] = (byte)(v >> 16); b[i + 2] = (byte)(v >> 8); b[i + 3] = (byte)v; }
         static void Chunk(Stream s, string type, byte[] data)
         {
             var head = new byte[8];
-            Be(head, 0, data.Length);
+            WriteBigEndian(head, 0, data.Length);
             Encoding.ASCII.GetBytes(type).CopyTo(head, 4);
             s.Write(head, 0, 8);
             s.Write(data, 0, data.Length);
@@ -87,7 +87,7 @@ namespace UnityEngine
                 for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
             }
             var c = new byte[4];
-            Be(c, 0, (int)~crc);
+            WriteBigEndian(c, 0, (int)~crc);
             s.Write(c, 0, 4);
         }
     }
@@ -295,8 +295,8 @@ namespace UnityEngine
             }
         }
 
-        static Dictionary<string, Type> found;
-        static Dictionary<string, Type> types { get { return found ?? (found = new Dictionary<string, Type>()); } }
+        static Dictionary<string, Type> typeCache;
+        static Dictionary<string, Type> types { get { return typeCache ?? (typeCache = new Dictionary<string, Type>()); } }
         static bool scanned;
         /// <summary>A Component type by simple (or Outer.Inner) name; game types win over the stand-ins.</summary>
         internal static Type FindType(string name)
@@ -344,7 +344,7 @@ namespace UnityEngine
             throw new Exception("prefab: " + c.GetType().Name + " has no field " + name);
         }
 
-        static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+        static float ParseFloat(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
         static object Convert(string v, Type t, GameObject node, Func<string, Type, Object> refs)
         {
@@ -356,7 +356,7 @@ namespace UnityEngine
             if (t.IsPrimitive || t == typeof(decimal)) return System.Convert.ChangeType(double.Parse(v, CultureInfo.InvariantCulture), t, CultureInfo.InvariantCulture);
             if (t == typeof(Vector2) || t == typeof(Vector3) || t == typeof(Color) || t == typeof(Rect))
             {
-                var n = v.Split(',').Select(F).ToArray();
+                var n = v.Split(',').Select(ParseFloat).ToArray();
                 float at(int i, float d) { return i < n.Length ? n[i] : d; }
                 if (t == typeof(Vector2)) return new Vector2(at(0, 0), at(1, 0));
                 if (t == typeof(Vector3)) return new Vector3(at(0, 0), at(1, 0), at(2, 0));

@@ -5,7 +5,7 @@ using MiniFramework;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The start and the home screen's jobs, through the game as the host runs it.</summary>
+/// <summary>The start and the home screen's features, through the game as the host runs it.</summary>
 public class HomeTests
 {
     [Fact]
@@ -93,7 +93,7 @@ public class HomeTests
         World.Click("UIRoot/HomeView/LeftUp/Share");
         Assert.Equal(new byte[] { 1 }, File.ReadAllBytes(Common.GetShareIconPath()));
         World.Click("UIRoot/HomeView/LeftUp/Rank");
-        Assert.Contains("eaderboard", World.Log.ToString());
+        Assert.Contains("ShowLeaderboardUI", World.Log.ToString());
     }
 
     [Fact]

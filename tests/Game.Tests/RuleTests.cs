@@ -3,7 +3,7 @@ using System.Linq;
 using MiniFramework;
 using Xunit;
 
-/// <summary>The rules the jobs rest on: tables, strings, the player's data and the framework.</summary>
+/// <summary>The rules the features rest on: tables, strings, the player's data and the framework.</summary>
 public class RuleTests
 {
     [Fact]

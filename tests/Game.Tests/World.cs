@@ -19,8 +19,8 @@ using Xunit;
 /// </summary>
 public static class World
 {
-    static bool server;
-    static readonly Assembly[] Reset = { typeof(UserData).Assembly, typeof(GameObject).Assembly, typeof(DG.Tweening.DOTween).Assembly, typeof(IapStore).Assembly, typeof(Spine.Skeleton).Assembly };
+    static bool serverStarted;
+    static readonly Assembly[] ResetAssemblies = { typeof(UserData).Assembly, typeof(GameObject).Assembly, typeof(DG.Tweening.DOTween).Assembly, typeof(IapStore).Assembly, typeof(Spine.Skeleton).Assembly };
 
     static List<KeyValuePair<FieldInfo, object>> initial;
 
@@ -31,12 +31,12 @@ public static class World
     /// </summary>
     public static void Fresh(bool keepData = false)
     {
-        if (!server)
+        if (!serverStarted)
         {
             new GameServer.GameServerStub().Start();
-            server = true;
+            serverStarted = true;
             initial = new List<KeyValuePair<FieldInfo, object>>();
-            foreach (var t in Reset.SelectMany(a => a.GetTypes()).Where(t => !t.ContainsGenericParameters))
+            foreach (var t in ResetAssemblies.SelectMany(a => a.GetTypes()).Where(t => !t.ContainsGenericParameters))
             {
                 RuntimeHelpers.RunClassConstructor(t.TypeHandle);
                 foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Where(f => !f.IsLiteral && !f.IsInitOnly))
@@ -64,7 +64,7 @@ public static class World
         if (v is Array a) return a.Clone();
         Type t = v?.GetType();
         if (v is IEnumerable && !(v is string)) return Activator.CreateInstance(t, v);
-        if (t != null && t.IsClass && !(v is Delegate) && !(v is UnityEngine.Object) && Reset.Contains(t.Assembly)) return Activator.CreateInstance(t, true);
+        if (t != null && t.IsClass && !(v is Delegate) && !(v is UnityEngine.Object) && ResetAssemblies.Contains(t.Assembly)) return Activator.CreateInstance(t, true);
         return v;
     }
 
@@ -128,11 +128,11 @@ public static class World
         WaitFor(() => Active("UIRoot/" + result + "/btns/Continue") || Active("UIRoot/ChangeSkinView"), 25);
     }
 
-    /// <summary>Waits for choice c of the level and taps the option at index.</summary>
-    public static void Pick(int c, int index)
+    /// <summary>Waits for the level's choice and taps the option at index.</summary>
+    public static void Pick(int choice, int index)
     {
         string path = "UIRoot/MainView/Actions/actionItem" + index;
-        WaitFor(() => UserData.Single.ChooseId == c && Active(path), 20);
+        WaitFor(() => UserData.Single.ChooseId == choice && Active(path), 20);
         Click(path);
     }
 
